@@ -1,0 +1,41 @@
+using System.Globalization;
+using System.Linq.Expressions;
+
+using Quasaren.Core.Linq.Filter;
+
+namespace Quasaren.Core.Business.Models.Args
+{
+	/// <summary>
+	/// The new() constraint means the parameterless constructor always starts with a default
+	/// Entity.
+	/// </summary>
+	public class GetEntityStatusArgs<T> : BaseFilterArgs
+		where T : new()
+	{
+		T _entity;
+
+		public GetEntityStatusArgs ()
+		{
+			_entity = (T)( new T() );
+		}
+
+		public GetEntityStatusArgs ( T entity , CultureInfo culture )
+			: base( culture )
+		{
+			_entity = (T)( new T() );
+			Entity = entity ;
+		}
+
+		public T Entity
+		{
+			get
+			{
+				return _entity;
+			}
+			set
+			{
+				_entity = value;
+			}
+		}
+	}
+}
