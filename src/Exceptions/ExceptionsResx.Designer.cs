@@ -93,7 +93,7 @@ namespace Quasaren.Core.Exceptions {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à ex_{0:ddMMyyyy}.txt.
+        ///   Recherche une chaîne localisée semblable à {0}_{1}_{2}.exception.
         /// </summary>
         internal static string ExceptionFilenameFormat {
             get {

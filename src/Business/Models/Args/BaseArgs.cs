@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Runtime.Serialization;
 
 namespace Quasaren.Core.Business.Models.Args
