@@ -1,5 +1,4 @@
 using System;
-using Quasaren.Core.Validation;
 using Quasaren.Core.Business.Services;
 using System.Linq.Expressions;
 using Quasaren.Core.Business.Contract;

@@ -5,7 +5,6 @@ namespace Quasaren.Core.Business.Validation.Attribute
 	using System;
 	using System.ComponentModel.DataAnnotations;
 	using System.Web;
-    using Quasaren.Core.Business.Validation.Resources.Provider;
     using Quasaren.Core.Business.Validation.Validater;
 
 	#endregion

@@ -79,7 +79,8 @@ namespace Quasaren.Core.Business.Validation.Attribute
             return InitializeValidator(new ValidationIsInRange<object, long>(
                 Expression.Lambda<Func<object, long>>(Expression.Call(convertMethod,
                             Expression.Invoke(
-                                 Expression.Call(Expression.Constant(this), providerMi, Expression.Constant(property, typeof(PropertyInfo))), objectVariable)), objectVariable),
+                                 // The accessor is compiled by an explicit call: Mono's expression compiler can't invoke an Expression<T> itself.
+                                 Expression.Call(Expression.Call(Expression.Constant(this), providerMi, Expression.Constant(property, typeof(PropertyInfo))), typeof(Expression<Func<object, object>>).GetMethod("Compile", Type.EmptyTypes)), objectVariable)), objectVariable),
                 Min, Max), property);
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Linq.Expressions;
-using Quasaren.Core.Business.ExceptionHandling;
 using Quasaren.Core.Business.Validation.Validater;
 using Quasaren.Core.Resources;
 

@@ -61,7 +61,8 @@ namespace Quasaren.Core.Business.Validation.Attribute
                 Expression.Lambda<Func<object, string>>(
                     Expression.Convert(
                            Expression.Invoke(
-                                Expression.Call(Expression.Constant(this), providerMi, Expression.Constant(property, typeof(PropertyInfo))), objectVariable), typeof(string)), objectVariable)
+                                // The accessor is compiled by an explicit call: Mono's expression compiler can't invoke an Expression<T> itself.
+                                Expression.Call(Expression.Call(Expression.Constant(this), providerMi, Expression.Constant(property, typeof(PropertyInfo))), typeof(Expression<Func<object, object>>).GetMethod("Compile", Type.EmptyTypes)), objectVariable), typeof(string)), objectVariable)
                 , mRegex),
                 property);
         }

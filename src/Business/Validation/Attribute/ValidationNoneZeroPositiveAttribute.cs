@@ -1,7 +1,6 @@
 using System;
 using Quasaren.Core.Business.Validation.Validater;
 using System.Linq.Expressions;
-using Quasaren.Core.Validation;
 using System.Reflection;
 
 namespace Quasaren.Core.Business.Validation.Attribute

@@ -38,7 +38,7 @@ namespace Quasaren.Core.Business.Validation.Validater
             set { _regex = value; }
         }
 
-        public override Models.Status.ValidationStatus Validate(T t)
+        public override ValidationStatus Validate(T t)
         {
             // Both checks run on every call, so a misconfigured validator fails on first use
             // rather than passing silently.
@@ -58,7 +58,7 @@ namespace Quasaren.Core.Business.Validation.Validater
             {
                 return CreateValidationStatus(ValidationMessages.ValueDoesNotMatchRegexPattern, MethodInfoHelper.GetPropertyName(Variable), MethodInfoHelper.GetLocalizedPropertyName(Variable));
             }
-            return new Models.Status.ValidationStatus();
+            return new ValidationStatus();
         }
     }
 }

@@ -6,8 +6,6 @@ using Quasaren.Core.Reflection;
 
 
 using Quasaren.Core.Business.Contract;
-using Quasaren.Core.Validation;
-using Quasaren.Core.Business.Localization;
 using Quasaren.Core.Collections.Generic;
 
 namespace Quasaren.Core.Business.Validation.Validater
