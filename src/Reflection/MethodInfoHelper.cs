@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Reflection;
+using Quasaren.Core.Configuration;
 
 namespace Quasaren.Core.Reflection
 {
@@ -55,6 +56,27 @@ namespace Quasaren.Core.Reflection
             }
             var memberExpression = body as MemberExpression;
             return memberExpression == null ? null : memberExpression.Member;
+        }
+
+        #endregion
+
+        #region Method names
+
+        /// <summary>
+        /// The name a traced section of the method takes: the method's name, qualified by its
+        /// type's full name unless the ShowMethodSimpleName setting says otherwise.
+        /// </summary>
+        public static string GetMethodName(MethodBase method)
+        {
+            return ConfiguratorControler.ShowMethodSimpleName ? method.Name : method.DeclaringType.FullName + "." + method.Name;
+        }
+
+        /// <summary>
+        /// The name a configured method entry is compared with: the method's own name.
+        /// </summary>
+        public static string GetMethodConfigName(MethodBase method)
+        {
+            return method.Name;
         }
 
         #endregion

@@ -1,6 +1,5 @@
 using Quasaren.Core.Business.Extensions.Contract;
 using Quasaren.Core.Business.Extensions.Services;
-using Quasaren.Core.Business.Extensions.Utility;
 
 namespace Quasaren.Core.Business.Extensions
 {

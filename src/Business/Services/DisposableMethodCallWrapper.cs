@@ -6,7 +6,6 @@ namespace Quasaren.Core.Business.Services
 	using Quasaren.Core.Diagnostics;
     using Quasaren.Core.Business.Models.Args;
     using System.Diagnostics;
-    using Quasaren.Core.Business.Services.Log;
     using Quasaren.Core.Business.Extensions.Models.Entities;
 
 	#endregion

@@ -6,7 +6,6 @@ using Microsoft.Practices.Unity;
 using Microsoft.Practices.Unity.InterceptionExtension;
 
 using Quasaren.Core.Business.Contract;
-using Quasaren.Core.Business.Exceptions;
 using Quasaren.Core.Business.Models.Args;
 using Quasaren.Core.Business.Models.Entities;
 using Quasaren.Core.Business.Validation.Asserter;

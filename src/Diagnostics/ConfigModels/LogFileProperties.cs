@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using Quasaren.Core.Configuration.Models;
 using Quasaren.Core.Helper;
 using Quasaren.Core.Math;
 

@@ -20,7 +20,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{ 
-				return ParseHelper.ParseWithDefault<Boolean>(this.Method, false); } }
+				return ParseHelper.ParseWithDefault(this.Method, false); } }
 
 		[XmlAttribute]
 		public string HttpContext 
@@ -34,7 +34,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{ 
-				return ParseHelper.ParseWithDefault<Boolean>(this.HttpContext, false); } 
+				return ParseHelper.ParseWithDefault(this.HttpContext, false); } 
 			}
 
         [XmlAttribute]
@@ -49,7 +49,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{ 
-				return ParseHelper.ParseWithDefault<Boolean>(this.MethodInput, false); } }
+				return ParseHelper.ParseWithDefault(this.MethodInput, false); } }
 
 		[XmlAttribute]
 		public string MethodOutput 
@@ -63,7 +63,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{
-				return ParseHelper.ParseWithDefault<Boolean>(this.MethodOutput, false);
+				return ParseHelper.ParseWithDefault(this.MethodOutput, false);
 			}
 		}
 
@@ -79,7 +79,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{
-				return ParseHelper.ParseWithDefault<Boolean>(this.Sql, false);
+				return ParseHelper.ParseWithDefault(this.Sql, false);
 			}
 		}
 
@@ -95,7 +95,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{
-				return ParseHelper.ParseWithDefault<Boolean>(this.Time, false);
+				return ParseHelper.ParseWithDefault(this.Time, false);
 			} 
 		}
 
@@ -111,7 +111,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
 		{
 			get 
 			{ 
-				return ParseHelper.ParseWithDefault<Boolean>(this.Exception, false);
+				return ParseHelper.ParseWithDefault(this.Exception, false);
 			} 
 		}
         #endregion

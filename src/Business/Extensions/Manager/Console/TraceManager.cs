@@ -103,6 +103,43 @@ namespace Quasaren.Core.Business.Extensions.Manager.Console
             Trace.WriteLine("*** Log Sql *** Title: " + args.TraceGenerator.Title +
                 " Time : " + args.TraceGenerator.Time.ToLongTimeString());
         }
+
+        // Contexts and reads are the XML file manager's: TraceService never routes them here.
+
+        public void EnterNewContext(EnterNewContextArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void LeaveCurrentContext(LeaveCurrentContextArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public BaseFlatTraceEntityList GetBaseFlatTraceEntityListFromFile(GetBaseFlatTraceEntityListFromFileArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public BaseFlatTraceEntityList GetBaseFlatTraceEntityListFromDataBase(GetBaseFlatTraceEntityListFromDataBaseArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public BaseTraceEntityList GetBaseTraceEntityListFromFile(GetBaseTraceEntityListFromFileArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public BaseTraceEntityList GetBaseTraceEntityListFromDataBase(GetBaseTraceEntityListFromDataBaseArgs args)
+        {
+            throw new NotSupportedException();
+        }
+
+        public BaseTraceEntityList ConvertFlatTraceListToBaseTraceEntityList(ConvertFlatTraceListToBaseTraceEntityListArgs args)
+        {
+            throw new NotSupportedException();
+        }
         #endregion
     }
 }

@@ -8,7 +8,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Entities
     /// through serialized data.
     /// </summary>
     [Serializable()]
-    public abstract class BaseFlatTraceEntity : Quasaren.Core.Business.Models.Entities.BaseEntity
+    public abstract partial class BaseFlatTraceEntity : Quasaren.Core.Business.Models.Entities.BaseEntity
     {
         /// <summary>
         /// XmlSerializer needs this public parameterless constructor to rebuild instances.

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Quasaren.Core.Business.Extensions.Serializer;
 
 namespace Quasaren.Core.Business.Extensions.Models.Entities
 {
