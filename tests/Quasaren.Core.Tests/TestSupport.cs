@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Quasaren.Core.Business.Extensions;
+using Quasaren.Core.Business.Extensions.Models.Args;
+using Quasaren.Core.Business.Extensions.Models.Entities;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Quasaren.Core.Tests
+{
+    /// <summary>
+    /// The trace log directory the test App.config names, and waits on the writer's timer.
+    /// </summary>
+    internal static class TraceLog
+    {
+        public static readonly string Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraceLogs");
+
+        public static void Clear()
+        {
+            if (System.IO.Directory.Exists(Directory))
+                System.IO.Directory.Delete(Directory, true);
+        }
+
+        /// <summary>
+        /// The records read back once at least count of them are written. The files are read only
+        /// while the writer has been idle for a while: a reader holding a log file open makes the
+        /// writer's next write fail.
+        /// </summary>
+        public static List<BaseFlatTraceEntity> WaitFor(int count)
+        {
+            var watch = Stopwatch.StartNew();
+            long lastLength = -1;
+            var records = new List<BaseFlatTraceEntity>();
+            while (records.Count < count && watch.Elapsed < TimeSpan.FromSeconds(15))
+            {
+                Thread.Sleep(400);
+                long length = System.IO.Directory.Exists(Directory)
+                    ? new DirectoryInfo(Directory).GetFiles().Sum(f => f.Length) : 0;
+                if (length > 0 && length == lastLength)
+                {
+                    records = ServiceFactory.Trace.GetBaseFlatTraceEntityListFromFile(new GetBaseFlatTraceEntityListFromFileArgs(Directory)).ToList();
+                }
+                lastLength = length;
+            }
+            return records;
+        }
+    }
+
+    /// <summary>
+    /// Sets an app setting for the length of a test.
+    /// </summary>
+    internal sealed class AppSetting : IDisposable
+    {
+        private readonly string _key;
+        private readonly string _old;
+
+        public AppSetting(string key, string value)
+        {
+            _key = key;
+            _old = ConfigurationManager.AppSettings[key];
+            Set(key, value);
+        }
+
+        /// <summary>
+        /// Mono rebuilds AppSettings on every read from the configuration it keeps in
+        /// ConfigurationManager's configSystem: the setting is changed there.
+        /// </summary>
+        private static void Set(string key, string value)
+        {
+            object configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var config = (System.Configuration.Configuration)configSystem.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(configSystem);
+            config.AppSettings.Settings.Remove(key);
+            if (value != null)
+                config.AppSettings.Settings.Add(key, value);
+        }
+
+        public void Dispose()
+        {
+            Set(_key, _old);
+        }
+    }
+
+    /// <summary>
+    /// Python's smtpd on 127.0.0.1, printing every message it gets.
+    /// </summary>
+    internal sealed class SmtpServer : IDisposable
+    {
+        private readonly Process _process;
+        private readonly System.Text.StringBuilder _output = new System.Text.StringBuilder();
+
+        public SmtpServer(int port)
+        {
+            _process = Process.Start(new ProcessStartInfo("python3", "-u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:" + port)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            _process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _process.BeginOutputReadLine();
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                try
+                {
+                    using (new System.Net.Sockets.TcpClient("127.0.0.1", port)) return;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        /// <summary>
+        /// What the server printed once it has printed expected messages.
+        /// </summary>
+        public string WaitForMessages(int expected)
+        {
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(10))
+            {
+                lock (_output)
+                {
+                    string text = _output.ToString();
+                    if (CountOf(text, "------------ END MESSAGE ------------") >= expected)
+                        return text;
+                }
+                Thread.Sleep(100);
+            }
+            lock (_output) return _output.ToString();
+        }
+
+        private static int CountOf(string text, string part)
+        {
+            int count = 0;
+            for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1)) count++;
+            return count;
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+        }
+    }
+}

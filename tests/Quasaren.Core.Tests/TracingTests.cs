@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Quasaren.Core.Business.Extensions;
+using Quasaren.Core.Business.Extensions.Models.Args;
+using Quasaren.Core.Business.Extensions.Models.Entities;
+using Quasaren.Core.Diagnostics;
+using Quasaren.Core.Diagnostics.ConfigModels;
+using Xunit;
+
+namespace Quasaren.Core.Tests
+{
+    public class TracingTests
+    {
+        public class Parcel
+        {
+            public string Label { get; set; }
+            public int Weight { get; set; }
+        }
+
+        [Fact]
+        public void EveryKindOfRecordIsWrittenToTheLogFileAndReadBackTyped()
+        {
+            TraceLog.Clear();
+            TraceLogger.EnterNewContext("Order", "7", SectionKind.Method);
+            TraceLogger.LogMessage("hello");
+            TraceLogger.LogMethod("OrderService", "Place");
+            TraceLogger.LogInputParameters("<p/>");
+            TraceLogger.LogMethodOutput("<r/>", "<o/>");
+            TraceLogger.LogObject("parcel", new Parcel { Label = "box", Weight = 3 });
+            TraceLogger.LogException(new InvalidOperationException("outer", new ArgumentException("inner")), "EX", "<LoggedException/>");
+            TraceLogger.LogSql("Data Source=db;Password=secret", "select 1");
+            TraceLogger.LogSession("10.0.0.1", "S1");
+            TraceLogger.LogGenerator("gen");
+            using (new TraceTimer("Timed", SectionKind.Method)) { }
+            TraceLogger.LeaveCurrentContext();
+
+            List<BaseFlatTraceEntity> records = TraceLog.WaitFor(10);
+
+            Assert.Equal(new[] { "Message", "Method", "Input Parameters", "Output", "Object", "Exception", "Sql", "Session", "Generator", "Time" },
+                records.Select(r => r.Title).Distinct());
+            Assert.Single(Directory.GetFiles(TraceLog.Directory, "Log_*.nmslog"));
+            Assert.Matches(@"Log_\d{4}-\d{2}-\d{2}-\d{2}-\d0\.nmslog$", Directory.GetFiles(TraceLog.Directory)[0]);
+            Assert.Equal("hello", records.OfType<FlatTraceMessageEntity>().Single().Text);
+            Assert.Equal("Place", records.OfType<FlatTraceMethodEntity>().Single().MethodName);
+            var exception = records.OfType<FlatTraceExceptionEntity>().Single();
+            Assert.Equal("inner ; outer", exception.Messages);
+            Assert.Equal("<LoggedException/>", exception.Content);
+            var sql = records.OfType<FlatTraceSqlEntity>().Single();
+            Assert.DoesNotContain("secret", sql.ConnectionString);
+            Assert.Equal("select 1", sql.Sql);
+            Assert.Contains("box", records.OfType<FlatTraceObjectEntity>().Single().XmlDescription);
+            Assert.Equal("Timed", Assert.Single(records.OfType<FlatTraceTimeEntity>()).Section);
+            Assert.All(records.OfType<FlatTraceMessageEntity>(), r => Assert.StartsWith("7-", r.Context));
+        }
+
+        [Fact]
+        public void RecordsReadBackAsATreeNestedByContextId()
+        {
+            TraceLog.Clear();
+            using (new TraceTimer("outer", SectionKind.Method))
+            {
+                TraceLogger.EnterNewContext("untimed", "9", SectionKind.Method);
+                TraceLogger.LeaveCurrentContext();
+                using (new TraceTimer("inner", SectionKind.Method))
+                {
+                    TraceLogger.LogMessage("deep");
+                }
+            }
+            TraceLog.WaitFor(3);
+
+            BaseTraceEntityList tree = ServiceFactory.Trace.GetBaseTraceEntityListFromFile(new GetBaseTraceEntityListFromFileArgs(TraceLog.Directory));
+
+            var outer = Assert.IsType<TraceTimeEntity>(Assert.Single(tree));
+            Assert.Equal("outer", outer.Section);
+            Assert.Equal(1, outer.Level);
+            var inner = Assert.IsType<TraceTimeEntity>(Assert.Single(outer.InnerTraces));
+            Assert.Equal("inner", inner.Section);
+            Assert.StartsWith(outer.Context + "-", inner.Context);
+            var message = Assert.IsType<TraceMessageEntity>(Assert.Single(inner.InnerTraces));
+            Assert.Equal("deep", message.Text);
+            Assert.Equal(3, message.Level);
+        }
+
+        [Fact]
+        public void CompressedBlocksAreReadBack()
+        {
+            TraceLog.Clear();
+            LoggerConfigSection.Default.File.Compression = "true";
+            try
+            {
+                TraceLogger.LogMessage("packed");
+                Assert.Equal("packed", ((FlatTraceMessageEntity)Assert.Single(TraceLog.WaitFor(1))).Text);
+                Assert.Contains("<CompressedLogEntity>", File.ReadAllText(Directory.GetFiles(TraceLog.Directory).Single()));
+            }
+            finally
+            {
+                LoggerConfigSection.Default.File.Compression = null;
+            }
+        }
+
+        [Fact]
+        public void AMissingLogDirectoryReadsAsAnEmptyList()
+        {
+            Assert.Empty(ServiceFactory.Trace.GetBaseFlatTraceEntityListFromFile(new GetBaseFlatTraceEntityListFromFileArgs(Path.Combine(TraceLog.Directory, "none"))));
+        }
+
+        [Fact]
+        public void NothingIsWrittenWhileShouldLogIsFalse()
+        {
+            TraceLog.Clear();
+            using (new AppSetting("ShouldLog", "false"))
+            {
+                TraceLogger.LogMessage("hidden");
+            }
+            TraceLogger.LogMessage("shown");
+            Assert.Equal("shown", ((FlatTraceMessageEntity)Assert.Single(TraceLog.WaitFor(1))).Text);
+        }
+    }
+}
