@@ -317,7 +317,7 @@ namespace Quasaren.Core.Exceptions
                     string body = GetEmailBody(ex);
 
                     //get one of prefered server mailAddress and Pass
-                    string from = string.IsNullOrEmpty(emailProperties.From) ? "App Exceptions [exceptions@mailer.example]" : emailProperties.From;
+                    string from = string.IsNullOrEmpty(emailProperties.From) ? "App Exceptions <exceptions@mailer.example>" : emailProperties.From;
 
                     //build message
                     MailMessage mailMessage = new MailMessage(from, emailProperties.To, filename, body);

@@ -27,6 +27,8 @@ namespace Quasaren.Core.Xml
             _invalidAttributeChars = new Set<Char>();
             _invalidAttributeChars.AddMany(Path.GetInvalidPathChars());
             _invalidAttributeChars.AddMany(Path.GetInvalidFileNameChars());
+            // Invalid in Windows file names, but not in Path's lists on other systems.
+            _invalidAttributeChars.AddMany("\"<>|:*?\\");
             _invalidAttributeChars.Add(' ');
             _invalidAttributeChars.Add('.');
             _invalidAttributeChars.Add('+');

@@ -22,8 +22,17 @@ namespace Quasaren.Core.Tests
     {
         public static readonly string Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraceLogs");
 
+        static TraceLog()
+        {
+            MonoWebConfig.Keep();
+        }
+
+        /// <summary>
+        /// Deletes the log files once what earlier tests logged has been written.
+        /// </summary>
         public static void Clear()
         {
+            Thread.Sleep(400);
             if (System.IO.Directory.Exists(Directory))
                 System.IO.Directory.Delete(Directory, true);
         }
@@ -50,6 +59,26 @@ namespace Quasaren.Core.Tests
                 lastLength = length;
             }
             return records;
+        }
+    }
+
+    /// <summary>
+    /// Under Mono the first use of System.Web (HttpUtility, which ExceptionLogger calls) swaps the
+    /// configuration system for ASP.NET's; in xunit's test AppDomain that one doesn't see the test
+    /// App.config. Keep() lets System.Web start, then puts the application's configuration back.
+    /// </summary>
+    internal static class MonoWebConfig
+    {
+        static MonoWebConfig()
+        {
+            FieldInfo field = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
+            object appConfig = field.GetValue(null);
+            System.Web.HttpUtility.HtmlEncode("<start/>");
+            field.SetValue(null, appConfig);
+        }
+
+        public static void Keep()
+        {
         }
     }
 

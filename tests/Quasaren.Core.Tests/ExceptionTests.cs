@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Web;
+using System.Xml.Linq;
+using Quasaren.Core.Business.Extensions.Models.Entities;
+using Quasaren.Core.Configuration;
+using Quasaren.Core.Exceptions;
+using Xunit;
+
+namespace Quasaren.Core.Tests
+{
+    public class ExceptionTests
+    {
+        public ExceptionTests()
+        {
+            MonoWebConfig.Keep();
+        }
+
+        private static Exception Thrown()
+        {
+            try
+            {
+                try
+                {
+                    throw new ArgumentException("bad argument");
+                }
+                catch (Exception inner)
+                {
+                    throw new InvalidOperationException("it failed", inner);
+                }
+            }
+            catch (Exception ex)
+            {
+                return ex;
+            }
+        }
+
+        private static string NewDirectory()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "qc-ex-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void PublishWritesOneXmlFilePerExceptionAndATraceRecord()
+        {
+            TraceLog.Clear();
+            string dir = NewDirectory();
+
+            ExceptionLogger.Publish(Thrown(), "ORD", "placing order", "http://shop/order", dir);
+            ExceptionLogger.Publish(new Exception("second"), "ORD", null, null, dir);
+
+            string[] files = Directory.GetFiles(dir);
+            Assert.Equal(2, files.Length);
+            Assert.All(files, f => Assert.Matches(@"ORD_\d{4}-\d{2}-\d{2}-\d{2}-\d{2}-\d{2}-\d{5}_\d+\.exception$", f));
+
+            XElement logged = XElement.Load(files.OrderBy(f => new FileInfo(f).Length).Last());
+            Assert.Equal("LoggedException", logged.Name.LocalName);
+            XElement head = logged.Element("Head");
+            Assert.NotNull(head.Element("BaseContext").Attribute("MachineName"));
+            XElement info = head.Element("AdditionalInformation");
+            Assert.Equal("http://shop/order", info.Attribute("URL").Value);
+            Assert.Equal("placing order", info.Attribute("Details").Value);
+            Assert.Equal("ORD", info.Attribute("Exception_").Value);
+            Assert.NotNull(head.Element("HttpContext").Element("HttpRequest"));
+            XElement exception = logged.Element("Exception");
+            Assert.Equal("it failed", exception.Attribute("Message").Value);
+            Assert.StartsWith(typeof(InvalidOperationException).FullName, exception.Attribute("ExceptionType").Value);
+            Assert.Equal("bad argument", exception.Element("InnerException").Attribute("Message").Value);
+
+            var traced = TraceLog.WaitFor(2).OfType<FlatTraceExceptionEntity>().ToList();
+            Assert.Equal(new[] { "bad argument ; it failed", "second" }, traced.Select(t => t.Messages));
+            Assert.Contains("LoggedException", traced[0].Content);
+        }
+
+        [Fact]
+        public void WithoutADirectoryTheFileGoesToTheTemporaryFolder()
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfiguratorControler.TemporaryFilesDirectory);
+            int before = Directory.Exists(dir) ? Directory.GetFiles(dir, "NODIR_*").Length : 0;
+            ExceptionLogger.Publish(new Exception("no dir"), "NODIR");
+            Assert.Equal(before + 1, Directory.GetFiles(dir, "NODIR_*").Length);
+        }
+
+        public class CodedException : Exception
+        {
+            public CodedException() : base("coded") { }
+            public new string Message = "field";
+            public int Code { get { return 7; } }
+        }
+
+        [Fact]
+        public void PropertiesAndFieldsAreWrittenAndARepeatedNameGetsANumber()
+        {
+            XElement exception = XElement.Parse(ExceptionLogger.GetXmlVersion(new CodedException())).Element("Exception");
+            Assert.Equal("coded", exception.Attribute("Message").Value);
+            Assert.Equal("field", exception.Attribute("Message_0").Value);
+            Assert.Equal("7", exception.Attribute("Code").Value);
+        }
+
+        [Fact]
+        public void InsideAnHttpRequestTheHeadDescribesIt()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            var context = new HttpContext(new HttpRequest("", "http://localhost/shop", "item=42"), new HttpResponse(new StringWriter()));
+            HttpContext.Current = context;
+            try
+            {
+                XElement http = XElement.Parse(ExceptionLogger.GetXmlVersion(new Exception("web"))).Element("Head").Element("HttpContext");
+                Assert.Equal("42", http.Element("HttpRequest").Element("QueryString").Attribute("item").Value);
+                Assert.NotNull(http.Element("Response"));
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+        }
+
+        [Fact]
+        public void TheMailChannelSendsTheXmlAttached()
+        {
+            var mail = ExceptionHandlingConfigSection.Default.EMail;
+            mail.Enabled = "true";
+            try
+            {
+                using (var server = new SmtpServer(2525))
+                {
+                    ExceptionLogger.Publish(new Exception("mailed"), "MAIL", null, null, NewDirectory());
+                    string received = server.WaitForMessages(1);
+                    Assert.Contains("To: ops@example.org", received);
+                    Assert.Contains("Subject: MAIL_", received);
+                    Assert.Contains("text/xml", received);
+                    Assert.Contains("mailed", received);
+                }
+            }
+            finally
+            {
+                mail.Enabled = "false";
+            }
+        }
+    }
+}
