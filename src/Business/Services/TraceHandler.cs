@@ -99,9 +99,9 @@ namespace Quasaren.Core.Business.Services
 
             for (int i = 0; i < parameters.Count; i++)
             {
-                // The type recorded is the runtime type of each argument value, so a null argument
-                // throws here.
-                result.Add(new InputParameterEntity(parameters[i].GetType(), parameters[i], parameters.GetParameterInfo(i).Name, parameters.GetParameterInfo(i).Position));
+                // The type recorded is the runtime type of each argument value, or the parameter's
+                // type for a null argument (an out parameter before the call, for one).
+                result.Add(new InputParameterEntity(parameters[i] == null ? parameters.GetParameterInfo(i).ParameterType : parameters[i].GetType(), parameters[i], parameters.GetParameterInfo(i).Name, parameters.GetParameterInfo(i).Position));
             }
             return result;
         }
