@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Resources;
-using Quasaren.Core.Business.Extensions.Globalization.Models.Args;
-using Quasaren.Core.Business.Extensions.Globalization.Models.Entities;
 
 namespace Quasaren.Core.Business.Extensions.Globalization
 {

@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Linq.Expressions;
 
-using Quasaren.Core.Linq.Filter;
 
 namespace Quasaren.Core.Business.Models.Args
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using Quasaren.Core.Business.Models.Entities;
-using Quasaren.Core.Business.Models.Collections;
 using Quasaren.Core.Helper;
 using System.Globalization;
 using System.Runtime.Serialization;
