@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using Quasaren.Core;
-using Quasaren.Core.Security;
 
 namespace Quasaren.Core.IO
 {

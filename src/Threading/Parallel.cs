@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 
-using Quasaren.Core.Threading.Contract;
 
 namespace Quasaren.Core.Threading
 {
