@@ -229,13 +229,15 @@ namespace Quasaren.Core.Tests
 
             var pool = new ThreadPoolManager(2);
             int ran = 0;
-            var stop = new ManualResetEvent(false);
+            bool spunOut = false;
             for (int i = 0; i < 4; i++)
                 pool.DoWork(() => Interlocked.Increment(ref ran));
-            pool.DoWork(() => { while (true) { } });
+            pool.DoWork(() => { DateTime until = DateTime.UtcNow.AddSeconds(5); while (DateTime.UtcNow < until) { } spunOut = true; });
             Thread.Sleep(200);
             pool.StopAll();
+            Thread.Sleep(5500);
             Assert.Equal(4, ran);
+            Assert.False(spunOut);
         }
 
         [Fact]
