@@ -125,7 +125,7 @@ namespace Quasaren.Core.Tests
             mail.Enabled = "true";
             try
             {
-                using (var server = new SmtpServer(2525))
+                using (var server = LocalServer.Smtp(2525))
                 {
                     ExceptionLogger.Publish(new Exception("mailed"), "MAIL", null, null, NewDirectory());
                     string received = server.WaitForMessages(1);

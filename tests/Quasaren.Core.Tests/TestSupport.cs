@@ -117,16 +117,30 @@ namespace Quasaren.Core.Tests
     }
 
     /// <summary>
-    /// Python's smtpd on 127.0.0.1, printing every message it gets.
+    /// A server from Python's standard library on 127.0.0.1: an smtpd server printing every
+    /// message it gets with its envelope recipients, or http.server serving a folder.
     /// </summary>
-    internal sealed class SmtpServer : IDisposable
+    internal sealed class LocalServer : IDisposable
     {
         private readonly Process _process;
         private readonly System.Text.StringBuilder _output = new System.Text.StringBuilder();
 
-        public SmtpServer(int port)
+        public static LocalServer Smtp(int port)
         {
-            _process = Process.Start(new ProcessStartInfo("python3", "-u -W ignore -m smtpd -n -c DebuggingServer 127.0.0.1:" + port)
+            return new LocalServer("-u -W ignore -c \"import smtpd, asyncore; "
+                + "S = type('S', (smtpd.SMTPServer,), {'process_message': lambda self, peer, sender, recipients, data, **kw: "
+                + "print('RCPT TO', recipients, data.decode(), 'END MESSAGE', sep='\\n')}); "
+                + "S(('127.0.0.1', " + port + "), None); asyncore.loop()\"", port);
+        }
+
+        public static LocalServer Http(int port, string folder)
+        {
+            return new LocalServer("-m http.server " + port + " --bind 127.0.0.1 --directory \"" + folder + "\"", port);
+        }
+
+        private LocalServer(string arguments, int port)
+        {
+            _process = Process.Start(new ProcessStartInfo("python3", arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
@@ -158,7 +172,7 @@ namespace Quasaren.Core.Tests
                 lock (_output)
                 {
                     string text = _output.ToString();
-                    if (CountOf(text, "------------ END MESSAGE ------------") >= expected)
+                    if (CountOf(text, "END MESSAGE") >= expected)
                         return text;
                 }
                 Thread.Sleep(100);
