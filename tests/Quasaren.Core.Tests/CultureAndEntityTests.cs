@@ -27,6 +27,11 @@ namespace Quasaren.Core.Tests
 {
     public class CultureAndEntityTests
     {
+        public CultureAndEntityTests()
+        {
+            MonoWebConfig.Keep();
+        }
+
         private class AcceptLanguageRequest : SimpleWorkerRequest
         {
             public AcceptLanguageRequest() : base("/", "/", "shop", "", new StringWriter()) { }
