@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using Quasaren.Core.Configuration;
@@ -77,6 +78,43 @@ namespace Quasaren.Core.Reflection
         public static string GetMethodConfigName(MethodBase method)
         {
             return method.Name;
+        }
+
+        #endregion
+
+        #region Generic methods
+
+        /// <summary>
+        /// The generic method definition of type named name whose parameters are of the types
+        /// given (an open type such as IQueryable&lt;&gt; stands for any of its constructions), and
+        /// whose return type is returnType when one is given, closed over typeArguments. Where
+        /// several overloads fit, the one declared first.
+        /// </summary>
+        public static MethodInfo GetGenericMethod(Type type, string name, Type[] typeArguments, Type[] parameterTypes, Type returnType)
+        {
+            MethodInfo definition = type.GetMethods()
+                .Where(m => m.Name == name && m.IsGenericMethodDefinition && m.GetGenericArguments().Length == typeArguments.Length)
+                .Where(m => m.GetParameters().Length == parameterTypes.Length
+                    && m.GetParameters().Select(p => p.ParameterType).Zip(parameterTypes, IsOfType).All(fits => fits))
+                .Where(m => returnType == null || IsOfType(m.ReturnType, returnType))
+                .OrderBy(m => m.MetadataToken)
+                .First();
+            return definition.MakeGenericMethod(typeArguments);
+        }
+
+        private static bool IsOfType(Type type, Type expected)
+        {
+            return expected.IsGenericTypeDefinition
+                ? type.IsGenericType && type.GetGenericTypeDefinition() == expected
+                : type == expected;
+        }
+
+        /// <summary>
+        /// The method the lambda's body calls.
+        /// </summary>
+        public static MethodInfo GetMethodInfo<T>(Expression<Func<T>> expression)
+        {
+            return ((MethodCallExpression)expression.Body).Method;
         }
 
         #endregion

@@ -19,6 +19,11 @@ namespace Quasaren.Core.Business.Models
         /// <summary>
         /// Equals 8, the next free bit after Invisible = 4.
         /// </summary>
-        UseDefaultCulture = 1 << 3
+        UseDefaultCulture = 1 << 3,
+        /// <summary>
+        /// A culture-selection flag like UseDefaultCulture, not a row status: the LINQ status
+        /// filter leaves it out.
+        /// </summary>
+        InvaliteCulturedObject = 1 << 4
     };
 }

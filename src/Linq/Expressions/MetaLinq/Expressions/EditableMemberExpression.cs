@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Linq.Expressions;
 using System.Reflection;
-using Quasaren.Core.Linq.Expressions.MetaLinq.Expressions.Extensions;
 using Quasaren.Core.Linq.Expressions.MetaLinq.Extensions;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
