@@ -26,6 +26,7 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
     [KnownType(typeof(EditableMemberInitExpression))]
     [KnownType(typeof(EditableInvocationExpression))]
     [KnownType(typeof(EditableBinaryExpression))]
+    [KnownType(typeof(EditableLambdaExpression))]
 
     [XmlInclude(typeof(EditableConstantExpression))]
     [XmlInclude(typeof(EditableUnaryExpression))]
@@ -42,6 +43,7 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
     [XmlInclude(typeof(EditableMemberInitExpression))]
     [XmlInclude(typeof(EditableInvocationExpression))]
     [XmlInclude(typeof(EditableBinaryExpression))]
+    [XmlInclude(typeof(EditableLambdaExpression))]
 
     [DataContract()]
     public abstract class EditableExpression

@@ -121,7 +121,11 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
             // Arguments and Members are not used in that branch.
             if (Constructor != null)
             {
-                return Expression.New(Constructor, Arguments.GetExpressions(), Members.GetMembers());
+                // Members are given only for the creations that had them (anonymous types);
+                // Expression.New refuses an empty member list beside arguments.
+                return Members.Count > 0
+                    ? Expression.New(Constructor, Arguments.GetExpressions(), Members.GetMembers())
+                    : Expression.New(Constructor, Arguments.GetExpressions());
             }
             else
             {
