@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class CompressionTests
+    public class CompressionTests : TestBase
     {
         [Fact]
         public void CompressThenDecompressGivesALargeTextBack()

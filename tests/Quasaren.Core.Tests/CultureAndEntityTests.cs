@@ -25,13 +25,8 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class CultureAndEntityTests
+    public class CultureAndEntityTests : TestBase
     {
-        public CultureAndEntityTests()
-        {
-            MonoWebConfig.Keep();
-        }
-
         private class AcceptLanguageRequest : SimpleWorkerRequest
         {
             public AcceptLanguageRequest() : base("/", "/", "shop", "", new StringWriter()) { }

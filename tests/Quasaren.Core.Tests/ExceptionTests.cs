@@ -10,13 +10,8 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class ExceptionTests
+    public class ExceptionTests : TestBase
     {
-        public ExceptionTests()
-        {
-            MonoWebConfig.Keep();
-        }
-
         private static Exception Thrown()
         {
             try

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class LinqTests
+    public class LinqTests : TestBase
     {
         public class Item
         {

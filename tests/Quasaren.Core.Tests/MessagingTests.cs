@@ -18,7 +18,7 @@ using MailMessageEntity = Quasaren.Core.Net.Mail.Models.Entities.BaseMessageEnti
 
 namespace Quasaren.Core.Tests
 {
-    public class MessagingTests
+    public class MessagingTests : TestBase
     {
         [Fact]
         public void AMailWithEveryPartReachesTheSmtpServer()

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class ServiceTests
+    public class ServiceTests : TestBase
     {
         public interface IOrderContract : IBaseContract
         {

@@ -22,11 +22,6 @@ namespace Quasaren.Core.Tests
     {
         public static readonly string Directory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TraceLogs");
 
-        static TraceLog()
-        {
-            MonoWebConfig.Keep();
-        }
-
         /// <summary>
         /// Deletes the log files once what earlier tests logged has been written.
         /// </summary>
@@ -79,6 +74,17 @@ namespace Quasaren.Core.Tests
 
         public static void Keep()
         {
+        }
+    }
+
+    /// <summary>
+    /// The base of every test class, so that whichever runs first keeps the configuration.
+    /// </summary>
+    public abstract class TestBase
+    {
+        protected TestBase()
+        {
+            MonoWebConfig.Keep();
         }
     }
 

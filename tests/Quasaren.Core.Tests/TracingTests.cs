@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class TracingTests
+    public class TracingTests : TestBase
     {
         public class Parcel
         {

@@ -21,13 +21,8 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class UtilityTests
+    public class UtilityTests : TestBase
     {
-        public UtilityTests()
-        {
-            MonoWebConfig.Keep();
-        }
-
         [Serializable]
         public class Parcel
         {

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Quasaren.Core.Tests
 {
-    public class ValidationTests
+    public class ValidationTests : TestBase
     {
         public enum Kind { Small = 1, Large = 2 }
 
