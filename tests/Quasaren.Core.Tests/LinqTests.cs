@@ -74,6 +74,12 @@ namespace Quasaren.Core.Tests
             Assert.True(RoundTrip(i => i.Child is Item, item));
         }
 
+        public class Started
+        {
+            public int Id { get; set; }
+            public DateTime ActiveFrom { get; set; }
+        }
+
         private static Item Row(int id, int status, int fromDay, int toDay)
         {
             return new Item { Id = id, Status = status, ActiveFrom = new DateTime(2026, 1, fromDay), ActiveTo = new DateTime(2026, 1, toDay) };
@@ -100,6 +106,10 @@ namespace Quasaren.Core.Tests
             Assert.Equal(new[] { 1, 2, 3 }, rows.Filter(new BaseFilterArgs { ActivationValidationDate = new DateTime(2026, 1, 16), Status = filter.Status, StatusOperator = StatusOperator.Or }).Select(i => i.Id));
 
             Assert.Same(rows, rows.Filter(null));
+
+            var started = new[] { new Started { Id = 1, ActiveFrom = new DateTime(2026, 1, 15) }, new Started { Id = 2, ActiveFrom = new DateTime(2026, 1, 16) } }.AsQueryable();
+            Assert.Equal(new[] { 1 }, started.Filter(new BaseFilterArgs { ActivationValidationDate = new DateTime(2026, 1, 15) }).Select(i => i.Id));
+            Assert.Throws<NotSupportedException>(() => started.Filter(new BaseFilterArgs { ShouldThrowExceptionOnIncompleteMemberBinding = true }));
         }
 
         [Theory]

@@ -117,5 +117,28 @@ namespace Quasaren.Core.Tests
             TraceLogger.LogMessage("shown");
             Assert.Equal("shown", ((FlatTraceMessageEntity)Assert.Single(TraceLog.WaitFor(1))).Text);
         }
+
+        [Fact]
+        public void WithDebugOnRecordsAlsoGoToSystemDiagnosticsTrace()
+        {
+            var output = new StringWriter();
+            var listener = new System.Diagnostics.TextWriterTraceListener(output);
+            System.Diagnostics.Trace.Listeners.Add(listener);
+            LoggerConfigSection.Default.Debug.Enabled = "true";
+            try
+            {
+                TraceLogger.LogMessage("to the console");
+                TraceLogger.LogSql("Data Source=db", "select 2");
+            }
+            finally
+            {
+                LoggerConfigSection.Default.Debug.Enabled = "false";
+                System.Diagnostics.Trace.Listeners.Remove(listener);
+            }
+            listener.Flush();
+            Assert.Contains("*** Log Message *** Title: Message", output.ToString());
+            Assert.Contains("-- Message : to the console", output.ToString());
+            Assert.Contains("-- Sql : select 2", output.ToString());
+        }
     }
 }
