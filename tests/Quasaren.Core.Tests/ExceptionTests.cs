@@ -71,12 +71,42 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void WhenTheFileCantBeWrittenTheEventLogGetsTheReport()
+        {
+            // Mono writes event log entries as files in the folder MONO_EVENTLOG_TYPE names.
+            string eventLog = NewDirectory();
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + eventLog);
+            string aFile = Path.GetTempFileName();
+
+            ExceptionLogger.Publish(new Exception("nowhere to go"), "EVT", null, null, Path.Combine(aFile, "sub"));
+
+            string entry = File.ReadAllText(Directory.GetFiles(eventLog, "*.log", SearchOption.AllDirectories).Single());
+            Assert.Contains("nowhere to go", entry);
+            Assert.Contains("EVT", entry);
+        }
+
+        [Fact]
         public void WithoutADirectoryTheFileGoesToTheTemporaryFolder()
         {
             string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfiguratorControler.TemporaryFilesDirectory);
             int before = Directory.Exists(dir) ? Directory.GetFiles(dir, "NODIR_*").Length : 0;
             ExceptionLogger.Publish(new Exception("no dir"), "NODIR");
             Assert.Equal(before + 1, Directory.GetFiles(dir, "NODIR_*").Length);
+        }
+
+        [Fact]
+        public void AnUnhandledExceptionIsPublishedOnceBound()
+        {
+            string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfiguratorControler.TemporaryFilesDirectory);
+            Func<int> published = () => Directory.Exists(dir) ? Directory.GetFiles(dir, "EX_*").Count(f => File.ReadAllText(f).Contains("escaped everyone")) : 0;
+            int before = published();
+            ExceptionLogger.BindAppDomainUnhandledException();
+
+            // Raises the AppDomain's event as the runtime does for an exception nobody caught.
+            var raise = (UnhandledExceptionEventHandler)typeof(AppDomain).GetField("UnhandledException", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(AppDomain.CurrentDomain);
+            raise(AppDomain.CurrentDomain, new UnhandledExceptionEventArgs(new Exception("escaped everyone"), false));
+
+            Assert.Equal(before + 1, published());
         }
 
         public class CodedException : Exception
