@@ -142,11 +142,10 @@ namespace System.Messaging
             return new MessageQueue(path);
         }
 
-        public void Send(object obj)
+        public void Send(Message message)
         {
-            var given = obj as Message ?? new Message(obj, new XmlMessageFormatter(new[] { obj.GetType() }));
-            var sent = new Message { Label = given.Label, Priority = given.Priority };
-            given.Formatter.Write(sent, given.Body);
+            var sent = new Message { Label = message.Label, Priority = message.Priority };
+            message.Formatter.Write(sent, message.Body);
             lock (_messages)
             {
                 sent.ArrivalOrder = ++_arrivals;

@@ -137,12 +137,6 @@ namespace Microsoft.Practices.Unity.InterceptionExtension
     {
         private readonly List<IMatchingRule> _rules = new List<IMatchingRule>();
         private readonly List<ICallHandler> _handlers = new List<ICallHandler>();
-        private readonly Interception _interception;
-
-        internal PolicyDefinition(Interception interception)
-        {
-            _interception = interception;
-        }
 
         public PolicyDefinition AddMatchingRule<TRule>() where TRule : IMatchingRule, new()
         {
@@ -173,7 +167,7 @@ namespace Microsoft.Practices.Unity.InterceptionExtension
 
         public PolicyDefinition AddPolicy(string policyName)
         {
-            var policy = new PolicyDefinition(this);
+            var policy = new PolicyDefinition();
             _policies.Add(policy);
             return policy;
         }
