@@ -12,6 +12,7 @@ using System.Globalization;
 using Resx = Quasaren.Core.Exceptions.ExceptionsResx;
 using Quasaren.Core.Collections.Generic;
 using Quasaren.Core.Xml;
+using Quasaren.Core.Resources;
 
 namespace Quasaren.Core.Exceptions
 {
@@ -195,7 +196,7 @@ namespace Quasaren.Core.Exceptions
 
         protected override void WriteDescription()
         {
-            WriteSingleElement("Description", string.Format("Culture", "ExceptionWasCaught", base.Exception.GetType().FullName));
+            WriteSingleElement("Description", string.Format(CultureInfo.CurrentCulture, Strings.ExceptionWasCaught, base.Exception.GetType().FullName));
         }
 
         protected override void WriteHelpLink(string helpLink)

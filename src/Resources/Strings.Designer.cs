@@ -87,6 +87,15 @@ namespace Quasaren.Core.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to An exception of type {0} was caught..
+        /// </summary>
+        public static string ExceptionWasCaught {
+            get {
+                return ResourceManager.GetString("ExceptionWasCaught", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Reset is not supported on this enumerator..
         /// </summary>
         public static string ResetIsNotSupportedOnThisEnumerator {

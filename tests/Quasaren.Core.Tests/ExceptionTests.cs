@@ -126,6 +126,13 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void TheDescriptionNamesTheExceptionType()
+        {
+            string xml = ExceptionLogger.GetXmlVersion(new InvalidOperationException("described"));
+            Assert.Contains("System.InvalidOperationException", XElement.Parse(xml).Element("Exception").Attribute("Description").Value);
+        }
+
+        [Fact]
         public void InsideAnHttpRequestTheHeadDescribesIt()
         {
             AppDomain.CurrentDomain.SetData(".appVPath", "/");

@@ -84,6 +84,25 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void RecordsSharingAContextAllStayInTheTree()
+        {
+            TraceLog.Clear();
+            TraceLogger.EnterNewContext("Batch", "b42", SectionKind.Method);
+            TraceLogger.LogMethod("BatchService", "Run");
+            TraceLogger.LogMessage("started");
+            TraceLogger.LogGenerator("gen");
+            TraceLogger.LeaveCurrentContext(TimeSpan.FromSeconds(1));
+            TraceLog.WaitFor(4);
+
+            BaseTraceEntityList tree = ServiceFactory.Trace.GetBaseTraceEntityListFromFile(new GetBaseTraceEntityListFromFileArgs(TraceLog.Directory));
+
+            Assert.Equal(new[] { typeof(TraceMethodEntity), typeof(TraceGeneratorEntity), typeof(TraceTimeEntity) }, tree.Select(t => t.GetType()));
+            Assert.Equal("started", Assert.IsType<TraceMessageEntity>(Assert.Single(tree[0].InnerTraces)).Text);
+            Assert.Empty(tree[1].InnerTraces);
+            Assert.Empty(tree[2].InnerTraces);
+        }
+
+        [Fact]
         public void CompressedBlocksAreReadBack()
         {
             TraceLog.Clear();

@@ -85,6 +85,21 @@ namespace Quasaren.Core.Tests
             Assert.Contains("pointer", text, StringComparison.OrdinalIgnoreCase);
         }
 
+        public class Ranked
+        {
+            public int? Rank { get; set; }
+        }
+
+        [Fact]
+        public void TheDescriptorWritesANullableValueAsTheElementText()
+        {
+            var description = new XmlDocument();
+            description.LoadXml(CustomXmlDescriptor.Describe(new Ranked { Rank = 3 }));
+            XmlElement rank = (XmlElement)description.SelectSingleNode("//Rank");
+            Assert.Equal("3", rank.InnerText);
+            Assert.Equal(0, rank.Attributes.Count);
+        }
+
         [Fact]
         public void CryptographyRoundTripsAndRefusesATamperedText()
         {

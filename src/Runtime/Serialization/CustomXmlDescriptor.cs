@@ -242,7 +242,7 @@ namespace Quasaren.Core.Runtime.Serialization
                 if (pending.Value == null)
                     _xml.WriteAttributeString(XmlNamespaceXsiPrefix, "nil", XmlNamespaceXsi, "true");
                 else
-                    _xml.WriteAttributeString(XmlConvert.EncodeLocalName(name), GetString(obj));
+                    _xml.WriteString(GetString(pending.Value));
 
                 if (!string.IsNullOrEmpty(pending.Key))
                     _xml.WriteEndElement();

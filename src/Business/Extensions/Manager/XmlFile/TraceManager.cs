@@ -167,20 +167,16 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 				}
 				else
 				{
-					// The placeholder or earlier record is replaced by the new typed entity, and
-					// the children gathered so far move across to it.
-					BaseTraceEntity swap = this.Obj;
-					// Branch terminated
-					this.Obj = TraceManager.GetTypedTraceEntity(entity);
-
-					this.Obj.InnerTraces.AddRange(swap.InnerTraces);
-					// It is added to the parent only when the Context differs from the old one. A
-					// first arrival replacing "Unknown" gets added, but a second record with the
-					// same context replaces the node without being added again.
-					if (swap.Context != this.Obj.Context)
+					// Branch terminated: every record is added to the parent. The first one replaces
+					// the "Unknown" placeholder and takes over the children gathered so far; later
+					// records with the same context stand beside it.
+					BaseTraceEntity typed = TraceManager.GetTypedTraceEntity(entity);
+					if (this.Obj.Context != typed.Context)
 					{
-						parent.InnerTraces.Add(this.Obj);
+						typed.InnerTraces.AddRange(this.Obj.InnerTraces);
+						this.Obj = typed;
 					}
+					parent.InnerTraces.Add(typed);
 				}
 			}
 		}
