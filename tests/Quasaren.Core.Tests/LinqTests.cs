@@ -74,6 +74,12 @@ namespace Quasaren.Core.Tests
             Assert.True(RoundTrip(i => i.Child is Item, item));
         }
 
+        [Fact]
+        public void AStaticMemberIsRebuiltWithoutATarget()
+        {
+            Assert.True(RoundTrip(i => i.ActiveFrom >= DateTime.Today.AddDays(-7), new Item { ActiveFrom = DateTime.Today }));
+        }
+
         public class Started
         {
             public int Id { get; set; }

@@ -162,5 +162,23 @@ namespace Quasaren.Core.Tests
                 Assert.Equal(new[] { "kept" }, db.Products.Select(p => p.Name).ToArray());
             }
         }
+
+        [Fact]
+        public void TransactionalCallsOnOneSuppliedContextEachBeginTheirOwn()
+        {
+            string database = NewDatabase();
+            var manager = new ProductManager { Database = database };
+            using (var db = new ShopContext(database))
+            {
+                manager.Add(Row(1, "", "first"), db, false);
+                Assert.Throws<InvalidOperationException>(() => manager.Add(Row(2, "", "lost"), db, true));
+                manager.Add(Row(3, "", "third"), db, false);
+                Assert.Null(db.Transaction);
+            }
+            using (var db = new ShopContext(database))
+            {
+                Assert.Equal(new[] { "first", "third" }, db.Products.OrderBy(p => p.Id).Select(p => p.Name).ToArray());
+            }
+        }
     }
 }

@@ -105,7 +105,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
           }
 
           // An existing transaction on the context is joined, not nested; only a transaction begun
-          // here is committed here.
+          // here is committed here, and taken off the context once it is finished.
           if (context.Transaction == null)
           {
             context.Transaction = context.Connection.BeginTransaction();
@@ -118,7 +118,11 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
         if (createTransaction)
         {
-          if (hasTransaction) context.Transaction.Commit();
+          if (hasTransaction)
+          {
+            context.Transaction.Commit();
+            context.Transaction = null;
+          }
         }
 
         return result;
@@ -130,6 +134,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
         if (!isDisposable && createTransaction)
         {
           context.Transaction.Rollback();
+          if (hasTransaction) context.Transaction = null;
         }
 
         ExceptionLogger.Publish(ex, "Base linq manager");

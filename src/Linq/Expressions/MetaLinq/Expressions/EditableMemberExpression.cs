@@ -83,17 +83,14 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
 
         /// <summary>
         /// The target is converted to Member.DeclaringType first, so an instance typed as a base or
-        /// interface can still access the member.
+        /// interface can still access the member. A static member has no target and is accessed
+        /// without one.
         /// </summary>
         public override Expression ToExpression()
         {
             Expression ToReturn = null;
             if (Expression != null)
-                ToReturn = Expression.ToExpression();
-
-            // A null target, as for a static member, is also passed to Expression.Convert, which
-            // throws when its operand is null.
-            ToReturn = System.Linq.Expressions.Expression.Convert(ToReturn, Member.DeclaringType);
+                ToReturn = System.Linq.Expressions.Expression.Convert(Expression.ToExpression(), Member.DeclaringType);
 
             return System.Linq.Expressions.Expression.MakeMemberAccess(ToReturn, Member);
         }
