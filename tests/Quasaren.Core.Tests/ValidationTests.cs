@@ -179,6 +179,28 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void NoneZeroPositiveRefusesZeroInBothForms()
+        {
+            var rule = Asserts<Order>.CreateRule().NoneZeroPositive(x => x.Total);
+            Assert.Equal("Total is less than the minimum 1.", rule.Validate(new Order { Total = 0 }).ErrorMessages);
+            Assert.True(rule.Validate(new Order { Total = 1 }).Success);
+            Assert.Equal("Count is less than the minimum 1.", ValidationAttributeHelper.ValidateSingle(new Customer { Count = 0 }, "Count").ErrorMessages);
+        }
+
+        public class Basket
+        {
+            [ValidationValidateForEach(ItemAssertion = Assertion.NotNull, ItemValidater = typeof(Address))]
+            public List<Address> Items { get; set; }
+        }
+
+        [Fact]
+        public void TheForEachAttributeTreatsANullListAsTheFluentRuleDoes()
+        {
+            Assert.Equal("Others cannot be a null enumeration.", ValidationAttributeHelper.ValidateSingle(new Customer(), "Others").ErrorMessages);
+            Assert.True(ValidationAttributeHelper.Validate(new Basket()).Success);
+        }
+
+        [Fact]
         public void AnAttributeWithGroupsRunsOnlyForItsGroupAndTakesItsMessageFromTheResourceClass()
         {
             var customer = new Customer { Name = "n", Age = 20, Ratio = 1, Count = 1, Mail = "ab@example.org", Zip = "12345", Accepted = true, Kind = Kind.Small, Others = new List<Address>() };

@@ -228,9 +228,9 @@ namespace Quasaren.Core.Business.Validation.Asserter
         /// <returns></returns>
         public AssertionChain<T> NoneZeroPositive(Expression<Func<T, long>> variable, string message)
         {
-            // The range is 0 to int.MaxValue inclusive, so 0 passes despite the name; values above
-            // int.MaxValue fail although the property is a long.
-            this.Validations.Add(new ValidationIsInRange<T, long>(variable, 0, int.MaxValue) { Message = message});
+            // The range is 1 to int.MaxValue inclusive; values above int.MaxValue fail although the
+            // property is a long.
+            this.Validations.Add(new ValidationIsInRange<T, long>(variable, 1, int.MaxValue) { Message = message});
             return this;
         }
 

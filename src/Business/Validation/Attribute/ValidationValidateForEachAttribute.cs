@@ -41,10 +41,13 @@ namespace Quasaren.Core.Business.Validation.Attribute
 
         private IEnumerable<Object> CreateEnumerationAdapter(Object x)
         {
+            // A null list stays null, for the chain's own null-enumeration check.
+            if (x == null)
+                return null;
+
             var list = new List<Object>();
 
-            // A null value throws here, and a value that is not IEnumerable throws
-            // InvalidCastException.
+            // A value that is not IEnumerable throws InvalidCastException.
             foreach (var item in ((IEnumerable)x))
             {
                 // The items are copied so that the chain works on a materialized list and the
