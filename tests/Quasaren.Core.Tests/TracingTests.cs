@@ -103,6 +103,29 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void AContextWithoutARecordStandsInTheTreeAsItsPlaceholder()
+        {
+            TraceLog.Clear();
+            TraceLogger.EnterNewContext("Nightly", SectionKind.Method);
+            TraceLogger.LogMessage("nightly start");
+            using (new TraceTimer("Step", SectionKind.Method))
+            {
+                TraceLogger.LogMessage("step done");
+            }
+            TraceLogger.LeaveCurrentContext();
+            TraceLog.WaitFor(3);
+
+            BaseTraceEntityList tree = ServiceFactory.Trace.GetBaseTraceEntityListFromFile(new GetBaseTraceEntityListFromFileArgs(TraceLog.Directory));
+
+            BaseTraceEntity nightly = Assert.Single(tree);
+            Assert.Equal("Unknown", nightly.Context);
+            Assert.Equal("nightly start", Assert.IsType<TraceMessageEntity>(nightly.InnerTraces[0]).Text);
+            var step = Assert.IsType<TraceTimeEntity>(nightly.InnerTraces[1]);
+            Assert.Equal(2, nightly.InnerTraces.Count);
+            Assert.Equal("step done", Assert.IsType<TraceMessageEntity>(Assert.Single(step.InnerTraces)).Text);
+        }
+
+        [Fact]
         public void CompressedBlocksAreReadBack()
         {
             TraceLog.Clear();

@@ -160,6 +160,8 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 					if (!this.Dic.ContainsKey(split[level]))
 					{
 						this.Dic.Add(split[level], new foo());
+						// The new branch stands in the tree as its placeholder until a record of its own arrives.
+						this.Obj.InnerTraces.Add(this.Dic[split[level]].Obj);
 					}
 
 					// Call the Add method recursively
@@ -167,16 +169,20 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 				}
 				else
 				{
-					// Branch terminated: every record is added to the parent. The first one replaces
-					// the "Unknown" placeholder and takes over the children gathered so far; later
-					// records with the same context stand beside it.
+					// Branch terminated: the first record takes the "Unknown" placeholder's place in
+					// the parent and the children gathered so far; later records with the same
+					// context stand beside it.
 					BaseTraceEntity typed = TraceManager.GetTypedTraceEntity(entity);
 					if (this.Obj.Context != typed.Context)
 					{
 						typed.InnerTraces.AddRange(this.Obj.InnerTraces);
+						parent.InnerTraces[parent.InnerTraces.IndexOf(this.Obj)] = typed;
 						this.Obj = typed;
 					}
-					parent.InnerTraces.Add(typed);
+					else
+					{
+						parent.InnerTraces.Add(typed);
+					}
 				}
 			}
 		}
