@@ -187,6 +187,19 @@ namespace Quasaren.Core.Tests
             Assert.Equal("Count is less than the minimum 1.", ValidationAttributeHelper.ValidateSingle(new Customer { Count = 0 }, "Count").ErrorMessages);
         }
 
+        public class Carton
+        {
+            [ValidationNoneZeroPositive]
+            public int Quantity { get; set; }
+        }
+
+        [Fact]
+        public void NoneZeroPositiveConvertsAnIntProperty()
+        {
+            Assert.Equal("Quantity is less than the minimum 1.", ValidationAttributeHelper.ValidateSingle(new Carton { Quantity = 0 }, "Quantity").ErrorMessages);
+            Assert.True(ValidationAttributeHelper.ValidateSingle(new Carton { Quantity = 3 }, "Quantity").Success);
+        }
+
         public class Basket
         {
             [ValidationValidateForEach(ItemAssertion = Assertion.NotNull, ItemValidater = typeof(Address))]

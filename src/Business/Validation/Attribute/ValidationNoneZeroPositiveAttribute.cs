@@ -25,10 +25,8 @@ namespace Quasaren.Core.Business.Validation.Attribute
         /// <returns>A validator instance.</returns>
         public override IValidation<object> CreateValidater(PropertyInfo property)
         {
-            // Accepts values from 1 to long.MaxValue.
-            // The accessor result is unboxed straight to long, so a property boxed as int or
-            // decimal throws InvalidCastException instead of converting.
-            return InitializeValidator(new ValidationIsInRange<object, long>(x => (long)CreateVariableAccessor(property).Compile().Invoke(x), 1, long.MaxValue), property);
+            // Accepts values from 1 to long.MaxValue; the value is converted as ValidationIsInRangeAttribute does.
+            return InitializeValidator(new ValidationIsInRange<object, long>(x => Convert.ToInt64(CreateVariableAccessor(property).Compile().Invoke(x)), 1, long.MaxValue), property);
         }
     }
 }
