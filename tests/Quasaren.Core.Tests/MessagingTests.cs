@@ -101,6 +101,23 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
+        public void MessageReceiveIsRaisedForEachMessageReceived()
+        {
+            var queue = new BaseMessageQueueManager<OrderMessage>(@".\private$\received-" + Guid.NewGuid(), true);
+            var received = new List<int>();
+            queue.MessageReceive += (s, e) => received.Add(e.ReceivedMessage.MessageBody.Number);
+            queue.SendMessage(new SendMessageArgs<OrderMessage>(Message(1, MessagePriority.Normal)));
+            queue.SendMessage(new SendMessageArgs<OrderMessage>(Message(2, MessagePriority.Normal)));
+
+            queue.Peak();
+            queue.GetAllMessage(new ReceiveMessageArgs());
+            queue.ReceiveMessage();
+            queue.ReceiveMessage();
+            Assert.Null(queue.ReceiveMessage());
+            Assert.Equal(new[] { 1, 2 }, received);
+        }
+
+        [Fact]
         public void AMissingQueueIsRefusedUnlessItMayBeCreated()
         {
             string path = @".\private$\missing-" + Guid.NewGuid();

@@ -74,7 +74,10 @@ namespace Quasaren.Core.Messaging.Manager
         /// </summary>
         public virtual tMessageEntity ReceiveMessage()
         {
-            return ReceivedTimeOut();
+            var message = ReceivedTimeOut();
+            if (message != null)
+                OnMessageReceive(message);
+            return message;
         }
 
         private tMessageEntity ReceivedTimeOut()
