@@ -5,6 +5,7 @@ using Quasaren.Core.Business.Contract;
 using Quasaren.Core.Business.Extensions.Models.Entities;
 using Quasaren.Core.Business.Manager;
 using Quasaren.Core.Business.Services;
+using Quasaren.Core.Diagnostics.ConfigModels;
 using Xunit;
 
 namespace Quasaren.Core.Tests
@@ -95,6 +96,22 @@ namespace Quasaren.Core.Tests
             Assert.Contains("sum", output.OutputParams);
             Assert.Equal("boom", records.OfType<FlatTraceExceptionEntity>().Single().Messages);
             Assert.Equal(new[] { "Add", "Fail" }, records.OfType<FlatTraceTimeEntity>().Select(t => t.Section));
+        }
+
+        [Fact]
+        public void TheExceptionSwitchGatesTheExceptionRecord()
+        {
+            TraceLog.Clear();
+            LoggerConfigSection.Default.File.Filter.Exception = "false";
+            try
+            {
+                Assert.Throws<InvalidOperationException>(() => ServiceHelper.ResolveService<IOrderContract, OrderService>().Fail("quiet"));
+                Assert.Equal(new[] { "Method", "Input Parameters", "Output", "Time" }, TraceLog.WaitFor(4).Select(r => r.Title));
+            }
+            finally
+            {
+                LoggerConfigSection.Default.File.Filter.Exception = "true";
+            }
         }
 
         [Fact]

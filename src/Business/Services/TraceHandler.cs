@@ -65,7 +65,7 @@ namespace Quasaren.Core.Business.Services
                         TraceLogger.LogMethodOutput(ouputXml, CustomXmlDescriptor.Describe(GetInputParameters(result.Outputs)));
                     }
 
-                    if (result.Exception != null && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                    if (result.Exception != null && LoggerConfigSection.Default.File.Filter.IsExceptionEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
                     {
                         TraceLogger.LogException(result.Exception, "Couche service", ExceptionLogger.GetXmlVersion(result.Exception));
                     }
