@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using Quasaren.Core.Business.Extensions;
 using Quasaren.Core.Business.Extensions.Manager;
 using Quasaren.Core.Business.Extensions.Models.Args;
@@ -273,8 +274,9 @@ namespace Quasaren.Core.Diagnostics
             }
             catch (ArgumentException)
             {
-                // A string the builder cannot parse is returned unchanged, password included.
-                return connectionString;
+                // A string the builder cannot parse keeps its text, with the value of each
+                // Password or Pwd key masked.
+                return Regex.Replace(connectionString, @"(?i)\b(password|pwd)\s*=\s*(""[^""]*""|'[^']*'|[^;]*)", "$1=*****");
             }
         }
     }

@@ -137,6 +137,7 @@ namespace Quasaren.Core.Tests
             Assert.Equal("file", service.Archive());
             Assert.Equal("sql", service.Which());
             Assert.IsType<OtherManager>(ServiceHelper.CreateManager<IOtherContract, OtherManager>(MethodBase.GetCurrentMethod()));
+            Assert.Throws<ArgumentNullException>(() => ServiceHelper.CreateManager<IOrderContract, DefaultOrderManager>(typeof(IOrderContract).GetMethod("Fail")));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Quasaren.Core.Business.Extensions;
 using Quasaren.Core.Business.Extensions.Models.Args;
 using Quasaren.Core.Business.Extensions.Models.Entities;
@@ -31,12 +32,14 @@ namespace Quasaren.Core.Tests
             TraceLogger.LogObject("parcel", new Parcel { Label = "box", Weight = 3 });
             TraceLogger.LogException(new InvalidOperationException("outer", new ArgumentException("inner")), "EX", "<LoggedException/>");
             TraceLogger.LogSql("Data Source=db;Password=secret", "select 1");
+            TraceLogger.LogSql("Data Source=db;Bogus Key=1;Pwd=hidden", "select 2");
             TraceLogger.LogSession("10.0.0.1", "S1");
+            ServiceFactory.Trace.TraceSession(new TraceSessionArgs(new FlatTraceSessionEntity("7", DateTime.Now, "10.0.0.2", "S2", "cart")));
             TraceLogger.LogGenerator("gen");
             using (new TraceTimer("Timed", SectionKind.Method)) { }
             TraceLogger.LeaveCurrentContext();
 
-            List<BaseFlatTraceEntity> records = TraceLog.WaitFor(10);
+            List<BaseFlatTraceEntity> records = TraceLog.WaitFor(12);
 
             Assert.Equal(new[] { "Message", "Method", "Input Parameters", "Output", "Object", "Exception", "Sql", "Session", "Generator", "Time" },
                 records.Select(r => r.Title).Distinct());
@@ -47,12 +50,28 @@ namespace Quasaren.Core.Tests
             var exception = records.OfType<FlatTraceExceptionEntity>().Single();
             Assert.Equal("inner ; outer", exception.Messages);
             Assert.Equal("<LoggedException/>", exception.Content);
-            var sql = records.OfType<FlatTraceSqlEntity>().Single();
+            var sql = records.OfType<FlatTraceSqlEntity>().First();
             Assert.DoesNotContain("secret", sql.ConnectionString);
             Assert.Equal("select 1", sql.Sql);
+            Assert.Equal("Data Source=db;Bogus Key=1;Pwd=*****", records.OfType<FlatTraceSqlEntity>().Last().ConnectionString);
+            var session = records.OfType<FlatTraceSessionEntity>().Last();
+            Assert.Equal(new[] { "7", "cart" }, new[] { session.Context, session.SessionContext });
             Assert.Contains("box", records.OfType<FlatTraceObjectEntity>().Single().XmlDescription);
             Assert.Equal("Timed", Assert.Single(records.OfType<FlatTraceTimeEntity>()).Section);
             Assert.All(records.OfType<FlatTraceMessageEntity>(), r => Assert.StartsWith("7-", r.Context));
+        }
+
+        [Fact]
+        public void RecordsLoggedFromSeveralThreadsAtOnceAreAllWritten()
+        {
+            TraceLog.Clear();
+            Task.WaitAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
+            {
+                for (int i = 0; i < 500; i++)
+                    TraceLogger.LogMessage(t + "/" + i);
+            })).ToArray());
+
+            Assert.Equal(2000, TraceLog.WaitFor(2000).OfType<FlatTraceMessageEntity>().Select(m => m.Text).Distinct().Count());
         }
 
         [Fact]

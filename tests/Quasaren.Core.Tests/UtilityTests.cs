@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using Microsoft.Win32;
+using Quasaren.Core.Business.Extensions.Models.Entities;
 using Quasaren.Core.Compressions;
 using Quasaren.Core.Drawing;
 using Quasaren.Core.Drawing.Models.Entities;
@@ -62,6 +63,7 @@ namespace Quasaren.Core.Tests
             Parcel xmlClone = SerializationHelper.XmlClone(parcel), clone = SerializationHelper.Clone(parcel);
             Assert.NotSame(parcel.Tags, xmlClone.Tags);
             Assert.Equal(parcel.Tags, clone.Tags);
+            Assert.Equal(5, SerializationHelper.XmlClone(new InputParameterEntity(typeof(int), 5, "quantity", 0)).Value);
         }
 
         public class Node

@@ -113,9 +113,9 @@ namespace Quasaren.Core.Business.Services
             }
             catch (Exception e)
             {
-                // Exceptions are published and swallowed, so callers can receive
-                // default(TContract), which is null for reference types.
+                // Exceptions are published, then reach the caller.
                 ExceptionLogger.Publish(e, "Core");
+                throw;
             }
 
             return manager;
@@ -130,19 +130,22 @@ namespace Quasaren.Core.Business.Services
         [DebuggerStepThrough]
         public static TContract ResolveService<TContract, TService>() where TContract : IBaseContract where TService : BaseService, TContract
         {
-            // The check-then-add on the shared set has no lock, so concurrent first calls can
-            // configure and register the same contract twice.
-            if (!_initializedServices.Contains(typeof(TContract)))
+            // The check-then-add on the shared set is locked, so concurrent first calls configure
+            // and register a contract once.
+            lock (_initializedServices)
             {
-                _servicesContainer
-                    .Configure<Interception>()
-                    .SetInterceptorFor<TContract>(new InterfaceInterceptor());
+                if (!_initializedServices.Contains(typeof(TContract)))
+                {
+                    _servicesContainer
+                        .Configure<Interception>()
+                        .SetInterceptorFor<TContract>(new InterfaceInterceptor());
 
-                // Configures an interface interceptor for the contract before registering it, so
-                // resolved instances are proxies that carry the trace policy.
-                _servicesContainer.RegisterType<TContract, TService>();
+                    // Configures an interface interceptor for the contract before registering it, so
+                    // resolved instances are proxies that carry the trace policy.
+                    _servicesContainer.RegisterType<TContract, TService>();
 
-                _initializedServices.Add(typeof(TContract));
+                    _initializedServices.Add(typeof(TContract));
+                }
             }
 
             // Resolves a new TService through the container on each call, since the registration

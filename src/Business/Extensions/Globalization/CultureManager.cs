@@ -16,7 +16,7 @@ namespace Quasaren.Core.Business.Extensions.Globalization
     {
 
         #region Fields
-        private static ICultureManager _cultureManager = null;
+        private static volatile ICultureManager _cultureManager = null;
         #endregion
 
         #region Properties
@@ -28,9 +28,8 @@ namespace Quasaren.Core.Business.Extensions.Globalization
         {
             get
             {
-                // The null check is repeated neither inside the lock nor made volatile, so two
-                // threads arriving together can each create an instance and one replaces the
-                // other.
+                // The null check is repeated inside the lock, so two threads arriving together
+                // create one instance.
                 if (_cultureManager == null)
                 {
                     lock (typeof(ICultureManager))
@@ -40,7 +39,7 @@ namespace Quasaren.Core.Business.Extensions.Globalization
 
                         // Without a "cultureManager" section the property returns null and retries
                         // the lookup on every access.
-                        if (section != null)
+                        if (section != null && _cultureManager == null)
                         {
                             // Type.GetType with throwOnError true raises for an unresolvable name,
                             // and the type needs a public parameterless constructor or Invoke

@@ -25,7 +25,9 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 
         public static void LogToFile(string line)
         {
-            _sbFileLog.AppendLine(line);
+            // Appends and the callback's buffer swap take the same lock, so no line is lost.
+            lock (typeof(TraceWriter))
+                _sbFileLog.AppendLine(line);
             // Every appended line makes sure a write is scheduled; lines that arrive before the
             // timer fires share one write.
             ResetWriteCallback();
@@ -56,8 +58,12 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 
             // The buffer is swapped before writing, so lines logged during the write go into the
             // new buffer.
-            StringBuilder _sb = _sbFileLog;
-            _sbFileLog = new StringBuilder();
+            StringBuilder _sb;
+            lock (typeof(TraceWriter))
+            {
+                _sb = _sbFileLog;
+                _sbFileLog = new StringBuilder();
+            }
 
             string content = _sb.ToString();
             if (!string.IsNullOrEmpty(content))

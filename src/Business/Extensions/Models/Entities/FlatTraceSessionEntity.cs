@@ -35,7 +35,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Entities
 			this.ClientIP = clientip;
 			this.SessionID = sessionID;
 			// The trace context passed to the base is also assigned to Context here. The
-			// five-argument overload takes a separate value instead.
+			// five-argument overload sets SessionContext from a separate value instead.
 			this.Context = context;
 		}
 
@@ -48,7 +48,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Entities
 		{
 			this.ClientIP = clientip;
 			this.SessionID = sessionID;
-			this.Context = sessioncontext;
+			this.SessionContext = sessioncontext;
 		}
 
 		[XmlAttribute()]

@@ -28,8 +28,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Entities
         }
 
         /// <summary>
-        /// The full connection string, including any credentials in it, is written into the trace
-        /// output.
+        /// The connection string as TraceLogger.LogSql hands it on, its password masked.
         /// </summary>
         [XmlAttribute]
         public string ConnectionString { get; set; }

@@ -33,7 +33,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Entities
         /// <summary>
         /// Obtient ou définit la valeur du paramètre
         /// </summary>    
-        [XmlAttribute]
+        [XmlElement]
         public object Value { get; set; }
 
         /// <summary>
