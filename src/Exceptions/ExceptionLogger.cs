@@ -329,6 +329,7 @@ namespace Quasaren.Core.Exceptions
                     mailMessage.Priority = emailProperties.IsHighPriorityBool ? MailPriority.High : MailPriority.Normal;
 
                     //build attachment
+                    using (mailMessage)
                     using (MemoryStream attachmentXml = new MemoryStream(Encoding.UTF8.GetBytes(exceptionXml)))
                     {
                         // The attachment reads the memory stream, so the message must be sent
@@ -339,8 +340,8 @@ namespace Quasaren.Core.Exceptions
                         mailMessage.Attachments.Add(attach);
 
                         //send message
-                        SmtpClient client = new SmtpClient(emailProperties.SmtpServer);
-                        client.Send(mailMessage);
+                        using (SmtpClient client = new SmtpClient(emailProperties.SmtpServer))
+                            client.Send(mailMessage);
                     }
                 }
                 catch (Exception exWhileLogging)

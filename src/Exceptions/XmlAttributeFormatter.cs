@@ -26,8 +26,8 @@ namespace Quasaren.Core.Exceptions
         private readonly XmlWriter _xmlWriter;
         
         /// <summary>
-        /// Attribute names already used on the current element; a repeated name gets a numeric
-        /// suffix.
+        /// Attribute names already used on the current element, new for each element; a repeated
+        /// name gets a numeric suffix.
         /// </summary>
         private Quasaren.Core.Collections.Generic.Set<string> _attribNameSet = new Quasaren.Core.Collections.Generic.Set<string>();
 
@@ -114,6 +114,7 @@ namespace Quasaren.Core.Exceptions
             Writer.WriteStartElement("LoggedException");
             WriteHead();
             Writer.WriteStartElement("Exception");
+            _attribNameSet = new Set<string>();
             base.Format();
             Writer.WriteEndElement();
             Writer.WriteEndElement();
@@ -134,6 +135,7 @@ namespace Quasaren.Core.Exceptions
         private void WriteBaseContext()
         {
             Writer.WriteStartElement("BaseContext");
+            _attribNameSet = new Set<string>();
             foreach (string elementName in base.AdditionalInfo.AllKeys)
             {
                 WriteSingleElement(elementName, base.AdditionalInfo[elementName]);
@@ -145,6 +147,7 @@ namespace Quasaren.Core.Exceptions
         private void WriteAdditionalInformation()
         {
             Writer.WriteStartElement("AdditionalInformation");
+            _attribNameSet = new Set<string>();
 
             foreach (string elementName in QuasarenAdditionalInfo.AllKeys)
             {
@@ -159,19 +162,22 @@ namespace Quasaren.Core.Exceptions
             EventHandler appendingToHeader = AppendingToHeader;
             if (appendingToHeader != null)
                 appendingToHeader(this, new XmlEditingEventArgs(Writer, ExceptionWhileLoggingList));
-            // Each exception here starts with an empty name set, so its attribute names are
-            // numbered independently of the head's.
+            // Each exception here gets an Exception element of its own with a new name set, so its
+            // attributes come before its inner exception's element and are numbered independently
+            // of the head's.
             if(ExceptionWhileLoggingList.Count > 0)
             {
                 Writer.WriteStartElement("WhileLoggingExceptions"); 
-                Set<string> backUpSet = new Set<string>();
-                _attribNameSet = new Set<string>();            
+                Set<string> backUpSet = _attribNameSet;
                 foreach (var ex  in ExceptionWhileLoggingList)
                 {
+                    Writer.WriteStartElement("Exception");
+                    _attribNameSet = new Set<string>();
 
                     // Passing a null outer exception writes it at this level instead of wrapping
                     // it in an InnerException element.
                     WriteException(ex, null); 
+                    Writer.WriteEndElement();
                 }
                 _attribNameSet = backUpSet;
                 Writer.WriteEndElement();
@@ -182,10 +188,9 @@ namespace Quasaren.Core.Exceptions
         
         protected override void WriteDateTime(DateTime utcNow)
         {
-            // The UTC time is converted to local time and formatted in the invariant "u" pattern,
-            // e.g. "2009-06-15 13:45:30Z".
-            DateTime localDateTime = utcNow.ToLocalTime();
-            string xmlDateTime = localDateTime.ToString("u", DateTimeFormatInfo.InvariantInfo);
+            // The UTC time is formatted in the invariant "u" pattern, whose Z marks UTC, e.g.
+            // "2009-06-15 13:45:30Z".
+            string xmlDateTime = utcNow.ToString("u", DateTimeFormatInfo.InvariantInfo);
             WriteSingleElement("DateTime", xmlDateTime);
         }
 
@@ -227,7 +232,7 @@ namespace Quasaren.Core.Exceptions
             if (outerException != null)
             {
                 Writer.WriteStartElement("InnerException");
-                Set<string> backUpSet = new Set<string>();
+                Set<string> backUpSet = _attribNameSet;
                 _attribNameSet = new Set<string>();
                 base.WriteException(exceptionToFormat, outerException);
                 _attribNameSet = backUpSet;

@@ -39,40 +39,46 @@ namespace Quasaren.Core.Business.Services
                 // throws.
                 using (ServiceHelper.CreateMethodCall(input.MethodBase))
                 {
-                    if (LoggerConfigSection.Default.File.Filter.IsMethodEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                    try
                     {
-                        // Entering and leaving the context both depend on the same IsMethodEnabled
-                        // and ShouldLog checks, so they must stay paired; a change of setting
-                        // during the call can unbalance them.
-                        TraceLogger.EnterNewContext(input.MethodBase.DeclaringType.Name, SectionKind.Method);
-                        TraceLogger.LogMethod(input.MethodBase.DeclaringType.Name, input.MethodBase.Name);
+                        if (LoggerConfigSection.Default.File.Filter.IsMethodEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                        {
+                            // Entering and leaving the context both depend on the same IsMethodEnabled
+                            // and ShouldLog checks, so they must stay paired; a change of setting
+                            // during the call can unbalance them. The leave runs even if a logging
+                            // step throws.
+                            TraceLogger.EnterNewContext(input.MethodBase.DeclaringType.Name, SectionKind.Method);
+                            TraceLogger.LogMethod(input.MethodBase.DeclaringType.Name, input.MethodBase.Name);
+                        }
+
+                        if (LoggerConfigSection.Default.File.Filter.IsMethodInputEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                        {
+                            TraceLogger.LogInputParameters(CustomXmlDescriptor.Describe(GetInputParameters(input.Arguments)));
+                        }
+
+                        // Exceptions from the target come back in result.Exception and are not thrown,
+                        // so the output and exception logs still run.
+                        result = getNext()(input, getNext);
+
+                        if (LoggerConfigSection.Default.File.Filter.IsMethodOutputEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                        {
+                            string ouputXml = CustomXmlDescriptor.Describe(result.ReturnValue);
+
+                            // Output parameters are described with the same helper as the inputs.
+                            TraceLogger.LogMethodOutput(ouputXml, CustomXmlDescriptor.Describe(GetInputParameters(result.Outputs)));
+                        }
+
+                        if (result.Exception != null && LoggerConfigSection.Default.File.Filter.IsExceptionEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                        {
+                            TraceLogger.LogException(result.Exception, "Couche service", ExceptionLogger.GetXmlVersion(result.Exception));
+                        }
                     }
-
-                    if (LoggerConfigSection.Default.File.Filter.IsMethodInputEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                    finally
                     {
-                        TraceLogger.LogInputParameters(CustomXmlDescriptor.Describe(GetInputParameters(input.Arguments)));
-                    }
-
-                    // Exceptions from the target come back in result.Exception and are not thrown,
-                    // so the output and exception logs still run.
-                    result = getNext()(input, getNext);
-
-                    if (LoggerConfigSection.Default.File.Filter.IsMethodOutputEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
-                    {
-                        string ouputXml = CustomXmlDescriptor.Describe(result.ReturnValue);
-
-                        // Output parameters are described with the same helper as the inputs.
-                        TraceLogger.LogMethodOutput(ouputXml, CustomXmlDescriptor.Describe(GetInputParameters(result.Outputs)));
-                    }
-
-                    if (result.Exception != null && LoggerConfigSection.Default.File.Filter.IsExceptionEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
-                    {
-                        TraceLogger.LogException(result.Exception, "Couche service", ExceptionLogger.GetXmlVersion(result.Exception));
-                    }
-
-                    if (LoggerConfigSection.Default.File.Filter.IsMethodEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
-                    {
-                        TraceLogger.LeaveCurrentContext();
+                        if (LoggerConfigSection.Default.File.Filter.IsMethodEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
+                        {
+                            TraceLogger.LeaveCurrentContext();
+                        }
                     }
                 }
             }
