@@ -2,7 +2,7 @@
 // server and fails its calls. Queues live for the process and are found by path; messages leave in
 // priority then arrival order; a body is written by the message's formatter when sent and read
 // back through the formatter the receiver sets; an empty queue times out with
-// MessageQueueException. Only what Quasaren.Core's message queue manager calls is here.
+// MessageQueueException (IOTimeout). Only what Quasaren.Core's message queue manager calls is here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,12 +102,22 @@ namespace System.Messaging
         internal long ArrivalOrder { get; set; }
     }
 
+    public enum MessageQueueErrorCode
+    {
+        QueueNotFound,
+        QueueExists,
+        IOTimeout,
+    }
+
     public class MessageQueueException : Exception
     {
-        internal MessageQueueException(string message)
+        internal MessageQueueException(string message, MessageQueueErrorCode errorCode)
             : base(message)
         {
+            MessageQueueErrorCode = errorCode;
         }
+
+        public MessageQueueErrorCode MessageQueueErrorCode { get; private set; }
     }
 
     public class MessageQueue
@@ -121,7 +131,7 @@ namespace System.Messaging
             lock (Queues)
             {
                 if (!Queues.TryGetValue(path, out _messages))
-                    throw new MessageQueueException("The queue " + path + " does not exist.");
+                    throw new MessageQueueException("The queue " + path + " does not exist.", MessageQueueErrorCode.QueueNotFound);
             }
         }
 
@@ -136,7 +146,7 @@ namespace System.Messaging
             lock (Queues)
             {
                 if (Queues.ContainsKey(path))
-                    throw new MessageQueueException("The queue " + path + " already exists.");
+                    throw new MessageQueueException("The queue " + path + " already exists.", MessageQueueErrorCode.QueueExists);
                 Queues.Add(path, new List<Message>());
             }
             return new MessageQueue(path);
@@ -190,7 +200,7 @@ namespace System.Messaging
                 {
                     TimeSpan left = until - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero || !Monitor.Wait(_messages, left) && _messages.Count == 0)
-                        throw new MessageQueueException("Timeout for the requested operation has expired.");
+                        throw new MessageQueueException("Timeout for the requested operation has expired.", MessageQueueErrorCode.IOTimeout);
                 }
                 Message next = Ordered().First();
                 if (remove)

@@ -18,16 +18,9 @@ namespace Quasaren.Core.Helper
 		/// <returns></returns>
 		public static tValue GetSection<tValue>(string name, bool throwExceptionIfNotExist)
 		{
-			object value = null;
-			// Any error while loading the section, such as malformed configuration, is swallowed
-			// and treated like a missing section.
-			try
-			{
-				value = ConfigurationManager.GetSection(name);
-			}
-			catch (Exception)
-			{
-			}
+			// An error while loading the section, such as malformed configuration, reaches the
+			// caller.
+			object value = ConfigurationManager.GetSection(name);
 			if (value == null)
 			{
 				// A missing section throws only on request; otherwise callers get default(tValue),

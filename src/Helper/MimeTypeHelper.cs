@@ -42,10 +42,11 @@ namespace Quasaren.Core.Helper
       string mimeType = "application/unknown";
       // Results come from the machine's registry, so the same file can map differently on
       // different hosts.
-      RegistryKey key = Registry.ClassesRoot.OpenSubKey(ext);
-
-      if (key != null && key.GetValue("Content Type") != null)
-        mimeType = key.GetValue("Content Type").ToString();
+      using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(ext))
+      {
+        if (key != null && key.GetValue("Content Type") != null)
+          mimeType = key.GetValue("Content Type").ToString();
+      }
 
       return mimeType;
     }

@@ -144,6 +144,7 @@ namespace Quasaren.Core.Net
 					{
 						if (_currentErrorCount > MaxError)
 						{
+							this._client.Dispose();
 							throw;
 						}
 						else
@@ -154,6 +155,7 @@ namespace Quasaren.Core.Net
 				}
 				while (_currentErrorCount > 0);
 			}
+			this._client.Dispose();
 		}
 
 		private void Tick(object sender, AsyncCompletedEventArgs e)
@@ -223,10 +225,8 @@ namespace Quasaren.Core.Net
 					}
 					catch (Exception exc)
 					{
+						// Tick counts the failure toward MaxError.
 						ex = exc;
-						// The count is increased here, and Tick increases it again for the same
-						// failure, so an FTP failure counts twice toward MaxError.
-						this._currentErrorCount += 1;
 					}
 					Tick(null, new AsyncCompletedEventArgs(ex, false, index + 1));
 				}

@@ -51,7 +51,8 @@ namespace Quasaren.Core.Threading
       Thread.CurrentThread.CurrentCulture = context.CurrentCulture;
       Thread.CurrentThread.CurrentUICulture = context.CurrentUICulture;
       HttpContext.Current = context.CurrentHttpContext;
-      TraceContextHelper.LogContexts = context.TraceContext;
+      // Each thread restored from one backup gets a copy of its own, as the backup is a copy.
+      TraceContextHelper.LogContexts = (LogContextList)context.TraceContext.Clone();
     }
 
     public void Restore()

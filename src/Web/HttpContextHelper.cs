@@ -132,10 +132,10 @@ namespace Quasaren.Core.Web
                     {
                         for (int i = 0; i < application.Count; i++)
                         {
-                            // The value's ToString() is used as the element name and the key as
-                            // the attribute value. A null entry throws and stops the rest of the
-                            // application section.
-                            WriteElementAttributes(writer, application.GetKey(i), application[i].ToString(), exceptionWhileLoggingList);
+                            // The key names the element and its attribute, the value's ToString()
+                            // is the attribute's value. A null entry throws and stops the rest of
+                            // the application section.
+                            WriteElementAttributes(writer, application[i].ToString(), application.GetKey(i), exceptionWhileLoggingList);
                         }
                     }
                 }
@@ -159,10 +159,9 @@ namespace Quasaren.Core.Web
                     {
                         foreach (System.Collections.DictionaryEntry cacheItem in cache)
                         {
-                            // The casts throw InvalidCastException for any cache entry whose value
-                            // is not a string, and this ends the whole cache section after the
-                            // items already written.
-                            WriteElementAttributes(writer, (string)cacheItem.Key, (string)cacheItem.Value, exceptionWhileLoggingList);
+                            // The key names the element and its attribute, the value's ToString()
+                            // is the attribute's value.
+                            WriteElementAttributes(writer, cacheItem.Value.ToString(), (string)cacheItem.Key, exceptionWhileLoggingList);
                         }
                     }
                 }

@@ -18,7 +18,7 @@ namespace Quasaren.Core.Win32
 			RegistryKey keySubKey = keyParent.OpenSubKey(subKeyName, true);
 			if (keySubKey == null)
 			{
-				keySubKey = keyParent.CreateSubKey(subKeyName);
+				keyParent.CreateSubKey(subKeyName).Close();
 				// Reopened explicitly writable after creation before the key is returned.
 				keySubKey = keyParent.OpenSubKey(subKeyName, true);
 				existed = false;

@@ -7,6 +7,7 @@ namespace Quasaren.Core.Xml
 	using System.Xml;
 	using System.IO;
 	using System.Text;
+	using System.Text.RegularExpressions;
 	using System.Collections.Generic;
 	using System.Data.SqlClient;
     using Quasaren.Core.Collections.Generic;
@@ -154,9 +155,18 @@ namespace Quasaren.Core.Xml
             XmlHelper.CreateXmlNamespaceWrapper(ns, sb, out nsmgr);
 
             var xmlDoc = new XmlDocument(nsmgr.NameTable);
-            inputText = inputText.Replace("<br>", "<br />");
+            inputText = Regex.Replace(inputText, "<br>", "<br />", RegexOptions.IgnoreCase);
             inputText = inputText.Replace("&nbsp;", " ");
-            xmlDoc.LoadXml(@"<div " + sb.ToString() + @" >" + inputText + @"</div>");
+            try
+            {
+                xmlDoc.LoadXml(@"<div " + sb.ToString() + @" >" + inputText + @"</div>");
+            }
+            catch (XmlException)
+            {
+                // Text that isn't well-formed markup (a bare & or <, an HTML entity) is encoded
+                // whole, its BR tags kept.
+                return HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(inputText)).Replace("'", "&#39;").Replace("&lt;br /&gt;", "<br />");
+            }
             CleanHtmlNodesValues(xmlDoc.ChildNodes);
 
             return HttpUtility.HtmlDecode(GetInnerXmlWithoutXmlNamespace(xmlDoc));
@@ -171,6 +181,12 @@ namespace Quasaren.Core.Xml
             {
                 if (node.NodeType == XmlNodeType.Text)
                     node.InnerText = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(node.InnerText)).Replace("'", "&#39;");
+
+                // Attribute values are cleaned as text is, so the final decode can't turn them
+                // into markup.
+                if (node.Attributes != null)
+                    foreach (XmlAttribute attribute in node.Attributes)
+                        attribute.Value = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(attribute.Value)).Replace("'", "&#39;");
                 
                 if (node.HasChildNodes)
                     CleanHtmlNodesValues(node.ChildNodes);
@@ -189,7 +205,7 @@ namespace Quasaren.Core.Xml
             foreach (var c in res)
             {
                 //Remplacer les caractères suivants par _
-                if (_invalidAttributeChars.Contains(c))
+                if (_invalidAttributeChars.Contains(c) || !XmlConvert.IsNCNameChar(c))
                 {
                     ret.Append('_');
                     continue;
@@ -197,6 +213,10 @@ namespace Quasaren.Core.Xml
 
                 ret.Append(c);
             }
+
+            // A name can't start with a digit, a hyphen or a period.
+            if (ret.Length > 0 && !XmlConvert.IsStartNCNameChar(ret[0]))
+                ret.Insert(0, '_');
 
             res = ret.ToString();
 

@@ -211,6 +211,7 @@ namespace Quasaren.Core.Tests
 
             Assert.Contains("Initial Catalog=shop", ConnectionStringHelper.BuildSQLConnectionString("db", "shop", "u", "p", 30));
             Assert.Equal("Data Source=db;Initial Catalog=shop;User ID=u;Password=p;Persist Security Info=true;", SqlHelper.GetConnectionString("db", "shop", "u", "p"));
+            Assert.Equal("p;Max Pool Size=1", new System.Data.SqlClient.SqlConnectionStringBuilder(SqlHelper.GetConnectionString("db", "shop", "u", "p;Max Pool Size=1")).Password);
             Assert.True(DataHelper.CanConvertType(DbType.Int16, DbType.Double));
             Assert.False(DataHelper.CanConvertType(DbType.Int64, DbType.Int32));
             Assert.Equal(32, GuidHelper.RemoveIllegalCharacter(Guid.NewGuid()).Length);

@@ -138,14 +138,17 @@ namespace Quasaren.Core.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             var context = new HttpContext(new HttpRequest("", "http://localhost/shop", "item=42"), new HttpResponse(new StringWriter()));
             HttpContext.Current = context;
+            context.Cache.Insert("basket", 3);
             try
             {
                 XElement http = XElement.Parse(ExceptionLogger.GetXmlVersion(new Exception("web"))).Element("Head").Element("HttpContext");
                 Assert.Equal("42", http.Element("HttpRequest").Element("QueryString").Attribute("item").Value);
                 Assert.NotNull(http.Element("Response"));
+                Assert.Equal("3", http.Element("Cache").Element("basket").Attribute("basket").Value);
             }
             finally
             {
+                context.Cache.Remove("basket");
                 HttpContext.Current = null;
             }
         }

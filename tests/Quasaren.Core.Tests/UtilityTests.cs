@@ -10,6 +10,7 @@ using System.Xml;
 using Microsoft.Win32;
 using Quasaren.Core.Business.Extensions.Models.Entities;
 using Quasaren.Core.Compressions;
+using Quasaren.Core.Diagnostics;
 using Quasaren.Core.Drawing;
 using Quasaren.Core.Drawing.Models.Entities;
 using Quasaren.Core.Helper;
@@ -220,6 +221,13 @@ namespace Quasaren.Core.Tests
             Parallel.ForEach(Enumerable.Range(1, 100), i => Interlocked.Add(ref sum, i));
             Assert.Equal(5050, sum);
 
+            // Bodies that trace at once each work on a trace context stack of their own.
+            TraceLog.Clear();
+            TraceLogger.EnterNewContext("Batch", "b1", SectionKind.Method);
+            Parallel.For(0, 1000, i => TraceLogger.LogMessage("item " + i));
+            TraceLogger.LeaveCurrentContext();
+            Assert.All(TraceLog.WaitFor(1000).OfType<FlatTraceMessageEntity>(), m => Assert.Matches("^b1-[0-9]+$", m.Context));
+
             int done = 0;
             Parallel.Do(() => Interlocked.Increment(ref done), () => Interlocked.Increment(ref done), () => Interlocked.Increment(ref done));
             Assert.Equal(3, done);
@@ -276,7 +284,10 @@ namespace Quasaren.Core.Tests
             Assert.Equal("1", XmlHelper.GetAttributeValue(renamed, "a", "none"));
             Assert.Equal("none", XmlHelper.GetAttributeValue(renamed, "b", "none"));
             Assert.Equal("Ecole_primaire_", XmlHelper.GetCleanElementName("École primaire:"));
+            Assert.Equal("_1st_item_s_", XmlHelper.GetCleanElementName("1st item(s)"));
             Assert.Equal("<p>l&#39;&#233;t&#233; &amp; co<br />x</p>", XmlHelper.GetHtmlEncodedString("<p>l'été &amp; co<br>x</p>"));
+            Assert.Equal("Tom &amp; Jerry<br />a &lt; b", XmlHelper.GetHtmlEncodedString("Tom & Jerry<BR>a < b"));
+            Assert.Equal("<a title=\"&quot; onclick=&quot;x\">y</a>", XmlHelper.GetHtmlEncodedString("<a title=\"&quot; onclick=&quot;x\">y</a>"));
             var ns = new Quasaren.Core.Collections.Generic.Set<string>();
             ns.Add("w");
             Assert.Equal("<w:p>x &lt; y</w:p>", XmlHelper.GetHtmlEncodedString("<w:p>x &lt; y</w:p>", ns));

@@ -1,4 +1,6 @@
 using System;
+using System.Data.Common;
+using System.Text;
 
 namespace Quasaren.Core.Data.SQL
 {
@@ -17,7 +19,18 @@ namespace Quasaren.Core.Data.SQL
 
 		public static string GetConnectionString(string server, string catalog, string userName, string password)
 		{
-			return String.Format(templateConnectionString, server, catalog, userName, password);
+			return String.Format(templateConnectionString, Quote(server), Quote(catalog), Quote(userName), Quote(password));
+		}
+
+		/// <summary>
+		/// The value as a connection string writes it: quoted where a semicolon, a quote or spaces
+		/// at its ends would change the string's keys.
+		/// </summary>
+		private static string Quote(string value)
+		{
+			var pair = new StringBuilder();
+			DbConnectionStringBuilder.AppendKeyValuePair(pair, "k", value);
+			return pair.ToString(2, pair.Length - 2);
 		}
 
 		#endregion

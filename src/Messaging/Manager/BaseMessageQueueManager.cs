@@ -86,7 +86,8 @@ namespace Quasaren.Core.Messaging.Manager
             {
                 return ConvertMessageToMessageEntity(_queueManager.Receive(new TimeSpan(0, 0, 1)));
             }
-            catch (MessageQueueException)
+            // Only a time-out means an empty queue; any other failure reaches the caller.
+            catch (MessageQueueException ex) when (ex.MessageQueueErrorCode == MessageQueueErrorCode.IOTimeout)
             {
                 return null;
             }
@@ -106,7 +107,8 @@ namespace Quasaren.Core.Messaging.Manager
             {
                 return ConvertMessageToMessageEntity(_queueManager.Peek(new TimeSpan(0, 0, 0, 0, 100)));
             }
-            catch (MessageQueueException)
+            // Only a time-out means an empty queue; any other failure reaches the caller.
+            catch (MessageQueueException ex) when (ex.MessageQueueErrorCode == MessageQueueErrorCode.IOTimeout)
             {
                 return null;
             }

@@ -35,8 +35,8 @@ namespace Quasaren.Core.Security.Cryptography
 
 
         /// <summary>
-        /// Two null arrays compare equal; the loop stops at the first differing byte, so its
-        /// running time depends on where the arrays differ.
+        /// Two null arrays compare equal; arrays of one length are read to the end, so the running
+        /// time doesn't tell where they differ.
         /// </summary>
         public static bool CompareByteArrays(Byte[] data1, Byte[] data2)
         {
@@ -57,15 +57,13 @@ namespace Quasaren.Core.Security.Cryptography
                 return false;
             }
 
+            int difference = 0;
             for (int i = 0; i < data1.Length; i++)
             {
-                if (data1[i] != data2[i])
-                {
-                    return false;
-                }
+                difference |= data1[i] ^ data2[i];
             }
 
-            return true;
+            return difference == 0;
         }
 
         /// <summary>
@@ -88,26 +86,30 @@ namespace Quasaren.Core.Security.Cryptography
 
             byte[] saltBytes = new byte[SaltSize];
 
-            var rng = new RNGCryptoServiceProvider();
-            rng.GetBytes(saltBytes);
+            using (var rng = new RNGCryptoServiceProvider())
+                rng.GetBytes(saltBytes);
 
             return saltBytes;
         }
 
         public static string GenerateUserName(int length)
         {
-            string alphaCaps = "abcdefghijklmnopqrstuvxyz";
+            string alphaCaps = "abcdefghijklmnopqrstuvwxyz";
             string numerics = "1234567890";
 
             string[] guid = { alphaCaps, numerics, alphaCaps.ToUpper() };
             string id = string.Empty;
-            for (int i = 0; i < length; i++)
+            // The shared Random isn't thread-safe, so callers take it in turn.
+            lock (_rnd)
             {
-                // Each character first picks one of three groups with equal weight, so a digit has
-                // a one-in-three chance regardless of group sizes.
-                int r = _rnd.Next(3);
-                int rl = guid[r].Length;
-                id += guid[r][_rnd.Next(rl)];
+                for (int i = 0; i < length; i++)
+                {
+                    // Each character first picks one of three groups with equal weight, so a digit has
+                    // a one-in-three chance regardless of group sizes.
+                    int r = _rnd.Next(3);
+                    int rl = guid[r].Length;
+                    id += guid[r][_rnd.Next(rl)];
+                }
             }
             return id;
         }
@@ -118,7 +120,7 @@ namespace Quasaren.Core.Security.Cryptography
         public static string GeneratePassword(int length)
         {
 
-            string alphaCaps = "abcdefghijklmnopqrstuvxyz";
+            string alphaCaps = "abcdefghijklmnopqrstuvwxyz";
             string numerics = "1234567890";
             string special = "!$?&@.:+-";
 
@@ -286,10 +288,12 @@ namespace Quasaren.Core.Security.Cryptography
                 using (var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
                 {
                     // Ciphertext is never shorter than its padded plaintext, so a buffer of
-                    // value.Length always holds the result, which is then trimmed to the bytes
-                    // read.
+                    // value.Length always holds the result, which is read to the end of the stream
+                    // and then trimmed to the bytes read.
                     Byte[] unEncryptedData = new Byte[value.Length];
-                    int bytesRead = cs.Read(unEncryptedData, 0, unEncryptedData.Length);
+                    int bytesRead = 0, count;
+                    while ((count = cs.Read(unEncryptedData, bytesRead, unEncryptedData.Length - bytesRead)) > 0)
+                        bytesRead += count;
 
                     Array.Resize(ref unEncryptedData, bytesRead);
                     return unEncryptedData;
@@ -321,7 +325,9 @@ namespace Quasaren.Core.Security.Cryptography
             using (var cs = new CryptoStream(ms, decryptor, CryptoStreamMode.Read))
             {
                 Byte[] unEncryptedData = new Byte[value.Length];
-                int bytesRead = cs.Read(unEncryptedData, 0, unEncryptedData.Length);
+                int bytesRead = 0, count;
+                while ((count = cs.Read(unEncryptedData, bytesRead, unEncryptedData.Length - bytesRead)) > 0)
+                    bytesRead += count;
 
                 Array.Resize(ref unEncryptedData, bytesRead);
                 return unEncryptedData;
@@ -380,16 +386,16 @@ namespace Quasaren.Core.Security.Cryptography
         public static Byte[] HashValue(String value, Byte[] salt)
         {
             var data = Encoding.Unicode.GetBytes(value);
-            var myhmacsha512 = new HMACSHA512(salt);
-            return myhmacsha512.ComputeHash(data);
+            using (var myhmacsha512 = new HMACSHA512(salt))
+                return myhmacsha512.ComputeHash(data);
 
         }
 
 
         private static Byte[] Hash(Byte[] value, Byte[] key)
         {
-            var myhmacsha512 = new HMACSHA512(key);
-            return myhmacsha512.ComputeHash(value);
+            using (var myhmacsha512 = new HMACSHA512(key))
+                return myhmacsha512.ComputeHash(value);
         }
 
 
