@@ -5,10 +5,12 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using Quasaren.Core.Business.Manager.Data.Linq;
 using Quasaren.Core.Business.Models;
 using Quasaren.Core.Business.Models.Args;
 using Quasaren.Core.Linq.Expressions.MetaLinq.Expressions;
+using Quasaren.Core.Linq.Expressions.MetaLinq.Extensions;
 using Xunit;
 
 namespace Quasaren.Core.Tests
@@ -78,6 +80,28 @@ namespace Quasaren.Core.Tests
         public void AStaticMemberIsRebuiltWithoutATarget()
         {
             Assert.True(RoundTrip(i => i.ActiveFrom >= DateTime.Today.AddDays(-7), new Item { ActiveFrom = DateTime.Today }));
+            Expression<Func<int>> year = () => System.Math.Abs(DateTime.Today.Year);
+            Assert.Equal(DateTime.Today.Year, ((Expression<Func<int>>)LinqFilterExtension.Visit(EditableExpression.CreateEditableExpression(year)).ToExpression()).Compile()());
+            Assert.Equal(new[] { ExpressionType.MemberAccess, ExpressionType.MemberAccess, ExpressionType.Call, ExpressionType.Lambda }, year.Nodes().Select(n => n.NodeType).ToArray());
+        }
+
+        [Fact]
+        public void TheNodesOfAnInvocationIncludeTheInvokedLambda()
+        {
+            Expression<Func<int, int>> twice = x => 2 * x;
+            ParameterExpression y = Expression.Parameter(typeof(int), "y");
+            Assert.Contains(twice.Body, Expression.Lambda(Expression.Invoke(twice, y), y).Nodes());
+        }
+
+        [Fact]
+        public void ParametersCreatedOnSeveralThreadsAtOnceAreOnePerName()
+        {
+            Task.WaitAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
+            {
+                for (int i = 0; i < 20000; i++)
+                    EditableParameterExpression.CreateParameter(typeof(int), t + "/" + i);
+            })).ToArray());
+            Assert.Same(EditableParameterExpression.CreateParameter(typeof(int), "3/19999"), EditableParameterExpression.CreateParameter(typeof(int), "3/19999"));
         }
 
         public class Started
@@ -128,6 +152,27 @@ namespace Quasaren.Core.Tests
             rows.Visit(new BaseVisitorArgs<Item>(i => { lock (seen) seen.Add(i.Id); }) { UseDoubleThreadedMethod = doubleThreaded });
             rows.VisitFilter(new BaseVisitorFilterArgs<Item>(i => { lock (seen) seen.Add(-i.Id); }) { UseDoubleThreadedMethod = doubleThreaded });
             Assert.Equal(Enumerable.Range(1, 50).Concat(Enumerable.Range(1, 50).Select(n => -n)).OrderBy(n => n), seen.OrderBy(n => n));
+        }
+
+        private static IEnumerable<int> BreaksAfterTwo()
+        {
+            yield return 1;
+            yield return 2;
+            throw new InvalidOperationException("query broke");
+        }
+
+        [Fact]
+        public void AFailedVisitOrQueryReachesTheCallerAndEndsTheWorker()
+        {
+            Action<int> failOnTwo = n => { if (n == 2) throw new ArgumentException("visit broke"); };
+            Assert.Equal("visit broke", Assert.Throws<ArgumentException>(() => Enumerable.Range(1, 5).AsQueryable().Visit(new BaseVisitorArgs<int>(failOnTwo) { UseDoubleThreadedMethod = true })).Message);
+            Assert.Equal("visit broke", Assert.Throws<ArgumentException>(() => Enumerable.Range(1, 5).AsQueryable().VisitFilter(new BaseVisitorFilterArgs<int>(failOnTwo) { UseDoubleThreadedMethod = true })).Message);
+
+            Thread worker = null;
+            Assert.Throws<InvalidOperationException>(() => BreaksAfterTwo().AsQueryable().Visit(new BaseVisitorArgs<int>(n => worker = Thread.CurrentThread) { UseDoubleThreadedMethod = true }));
+            Assert.True(worker.Join(5000));
+            Assert.Throws<InvalidOperationException>(() => BreaksAfterTwo().AsQueryable().VisitFilter(new BaseVisitorFilterArgs<int>(n => worker = Thread.CurrentThread) { UseDoubleThreadedMethod = true }));
+            Assert.True(worker.Join(5000));
         }
     }
 }

@@ -65,6 +65,7 @@ namespace Quasaren.Core.Tests
             Assert.NotSame(parcel.Tags, xmlClone.Tags);
             Assert.Equal(parcel.Tags, clone.Tags);
             Assert.Equal(5, SerializationHelper.XmlClone(new InputParameterEntity(typeof(int), 5, "quantity", 0)).Value);
+            Assert.Equal(3, Assert.IsType<Ranked>(SerializationHelper.XmlClone<object>(new Ranked { Rank = 3 })).Rank);
         }
 
         public class Node
@@ -93,6 +94,12 @@ namespace Quasaren.Core.Tests
             public int? Rank { get; set; }
         }
 
+        public class Labelled
+        {
+            public List<string> Tags { get; set; }
+            public object Value { get; set; }
+        }
+
         [Fact]
         public void TheDescriptorWritesANullableValueAsTheElementText()
         {
@@ -101,6 +108,9 @@ namespace Quasaren.Core.Tests
             XmlElement rank = (XmlElement)description.SelectSingleNode("//Rank");
             Assert.Equal("3", rank.InnerText);
             Assert.Equal(0, rank.Attributes.Count);
+
+            description.LoadXml(CustomXmlDescriptor.Describe(new Labelled { Tags = new List<string> { "x" }, Value = 5 }));
+            Assert.Equal("5", description.SelectSingleNode("//Value").InnerText);
         }
 
         [Fact]

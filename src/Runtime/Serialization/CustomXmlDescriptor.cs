@@ -215,9 +215,11 @@ namespace Quasaren.Core.Runtime.Serialization
                 try
                 {
                     object value = property.GetValue(obj, new object[0]);
-                    // Nullable primitives are deferred instead of visited. Because null values are
-                    // already filtered out, value.GetType() here never sees null.
-                    if (IsNullablePrimitivaType(property.PropertyType))
+                    // Nullable primitives are deferred instead of visited, and so is a primitive value
+                    // once a child element is written, as it can't be an attribute any more.
+                    // Because null values are already filtered out, value.GetType() here never sees
+                    // null.
+                    if (IsNullablePrimitivaType(property.PropertyType) || IsPrimitif(value.GetType()) && _xml.WriteState == WriteState.Content)
                     {
                         pendingValues.Add(property.Name, value);
                     }

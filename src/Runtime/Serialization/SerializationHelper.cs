@@ -210,7 +210,8 @@ namespace Quasaren.Core.Runtime.Serialization
         {
             if (t == null)
                 return (T)null;
-            return XmlDeserializeFromString<T>(SerializationHelper.XmlSerializeToString(t));
+            // Read back as the instance's own type, which it was written as.
+            return (T)XmlDeserializeFromString(SerializationHelper.XmlSerializeToString(t), t.GetType());
         }
 
         #endregion

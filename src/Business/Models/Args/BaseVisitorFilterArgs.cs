@@ -63,10 +63,12 @@ namespace Quasaren.Core.Business.Models.Args
         /// <param name="item">als argument übergeben</param>
         public void Visit(tObject item)
         {
-            // With no handler subscribed, visiting an item does nothing.
-            if (this.mn != null)
+            // With no handler subscribed, visiting an item does nothing. The handler is read once,
+            // so an unsubscribe between the check and the call can't leave it null.
+            Action<tObject> visitItem = this.mn;
+            if (visitItem != null)
             {
-                this.mn(item);
+                visitItem(item);
             }
             
         }

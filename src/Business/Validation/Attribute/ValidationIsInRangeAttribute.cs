@@ -25,13 +25,13 @@ namespace Quasaren.Core.Business.Validation.Attribute
 
 
         /// <summary>
-        /// This overload leaves Min and Max at zero, so unless both are set the only accepted value
-        /// is 0.
+        /// Starts with the same unbounded range as the default constructor.
         /// </summary>
         public ValidationIsInRangeAttribute(Type messageResourceManagerProvider, string messageResourceKey)
             : base(messageResourceManagerProvider, messageResourceKey)
         {
-
+            this.Min = long.MinValue;
+            this.Max = long.MaxValue;
         }
 
 

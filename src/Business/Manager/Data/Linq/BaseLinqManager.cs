@@ -121,6 +121,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
           if (hasTransaction)
           {
             context.Transaction.Commit();
+            context.Transaction.Dispose();
             context.Transaction = null;
           }
         }
@@ -129,12 +130,17 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
       }
       catch (Exception ex)
       {
-        // Rollback runs only for a supplied context in transaction mode, where the caller's
-        // transaction may be the one rolled back; a locally created context is just disposed.
-        if (!isDisposable && createTransaction)
+        // Rollback runs only for a supplied context in transaction mode that holds a transaction,
+        // where the caller's transaction may be the one rolled back; a locally created context is
+        // just disposed.
+        if (!isDisposable && createTransaction && context.Transaction != null)
         {
           context.Transaction.Rollback();
-          if (hasTransaction) context.Transaction = null;
+          if (hasTransaction)
+          {
+            context.Transaction.Dispose();
+            context.Transaction = null;
+          }
         }
 
         ExceptionLogger.Publish(ex, "Base linq manager");
@@ -142,20 +148,19 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
       }
       finally
       {
-        // The log is flushed even on failure so the SQL sent before the error is kept.
+        // The log is flushed even on failure so the SQL sent before the error is kept. Closing the
+        // writer traces the SQL; a supplied context is taken off it, so its next call gets a new
+        // one.
         if (logWriter != null)
         {
           logWriter.Flush();
+          logWriter.Close();
+          logWriter.Dispose();
+          context.Log = null;
         }
 
         if (isDisposable)
         {
-          if (logWriter != null)
-          {
-            logWriter.Close();
-            logWriter.Dispose();
-          }
-          
           context.Connection.Close();
           context.Connection.Dispose();
           context.Dispose();

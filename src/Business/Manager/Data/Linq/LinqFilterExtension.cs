@@ -251,7 +251,9 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                 case ExpressionType.MemberAccess:
                     {
                         EditableMemberExpression mEx = ex as EditableMemberExpression;
-                        mEx.Expression = Visit(mEx.Expression);
+                        // A static member has no target to visit.
+                        if (mEx.Expression != null)
+                            mEx.Expression = Visit(mEx.Expression);
                         ex = mEx;
                         break;
                     }
@@ -501,10 +503,9 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
             //Test to know if the query match what was expected.
             var postframe = Expression.PropertyOrField(firstCP, "CultureIDValue");
-            // Replacing CultureDef with "" maps a CultureDef winner onto rows stored with an empty
-            // culture. For example, a winner "1" becomes "" and matches a row whose CultureID is
-            // "". This replace acts on every occurrence inside the string.
-            var replacedString = Expression.Call(postframe, rightMethodInfo, new[] { idcst, testNullId });
+            // A CultureDef winner maps onto rows stored with an empty culture. For example, a winner
+            // "1" becomes "" and matches a row whose CultureID is ""; any other winner is kept whole.
+            var replacedString = Expression.Condition(Expression.Equal(postframe, idcst), testNullId, postframe);
 
             var body2 = Expression.Equal(Expression.PropertyOrField(pltmt, CultureToken), replacedString);
 

@@ -3,6 +3,7 @@ using System.Linq;
 
 using Quasaren.Core.Business.Models.Args;
 
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace Quasaren.Core.Business.Manager.Data.Linq
@@ -33,21 +34,30 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                     VisitorAction = args.Visit
                 };
 
-                foreach (tObject item in query)
+                try
                 {
-                    // Blocks until the worker has finished the previous item, so Item is never
-                    // replaced during a visit.
+                    foreach (tObject item in query)
+                    {
+                        // Blocks until the worker has finished the previous item, so Item is never
+                        // replaced during a visit. A visit that failed ends the loop here.
+                        idleVisitor.WaitOne();
+                        visitor.ThrowIfFailed();
+                        idleVisitor.Reset();
+                        visitor.Item = item;
+                        // The first call starts the worker thread; later calls only wake it.
+                        visitor.StartAsync();
+                    }
+                    // Waits for the last item before returning. For an empty query this passes at
+                    // once and no thread is ever created.
                     idleVisitor.WaitOne();
-                    idleVisitor.Reset();
-                    visitor.Item = item;
-                    // The first call starts the worker thread; later calls only wake it.
-                    visitor.StartAsync();
+                    visitor.ThrowIfFailed();
                 }
-                // Waits for the last item before returning. For an empty query this passes at once
-                // and no thread is ever created.
-                idleVisitor.WaitOne();
-                // Wakes the worker so its loop exits and the thread ends.
-                visitor.Finished = true;
+                finally
+                {
+                    // Wakes the worker so its loop exits and the thread ends, also when the query
+                    // or a visit failed.
+                    visitor.Finished = true;
+                }
             }
             else
             {
@@ -75,15 +85,23 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                     VisitorAction = args.Visit
                 };
 
-                foreach (tObject item in query)
+                try
                 {
+                    foreach (tObject item in query)
+                    {
+                        idleVisitor.WaitOne();
+                        visitor.ThrowIfFailed();
+                        idleVisitor.Reset();
+                        visitor.Item = item;
+                        visitor.StartAsync();
+                    }
                     idleVisitor.WaitOne();
-                    idleVisitor.Reset();
-                    visitor.Item = item;
-                    visitor.StartAsync();
+                    visitor.ThrowIfFailed();
                 }
-                idleVisitor.WaitOne();
-                visitor.Finished = true;
+                finally
+                {
+                    visitor.Finished = true;
+                }
             }
             else
             {
@@ -110,6 +128,10 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
             #region support variables
             private bool _finished = false;
+            /// <summary>
+            /// What the visitor action threw on the worker thread, for the consuming thread.
+            /// </summary>
+            private Exception _error = null;
             /// <summary>
             /// Created on the first StartAsync and reused for every later item.
             /// </summary>
@@ -157,6 +179,16 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                 }
             }
             /// <summary>
+            /// Rethrows, on the consuming thread, what the visitor action threw.
+            /// </summary>
+            public void ThrowIfFailed()
+            {
+                if (_error != null)
+                {
+                    ExceptionDispatchInfo.Capture(_error).Throw();
+                }
+            }
+            /// <summary>
             /// methode startet den entgegengesetzten mit der aufgabe diese in einem thread abzuhandeln
             /// </summary>
             public void StartAsync()
@@ -189,9 +221,16 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                     if (!_finished)
                     {
 
-                        // An exception from the action is not caught here; it is raised on the
-                        // worker thread, not in the caller.
-                        this.VisitorAction(this.Item);
+                        // An exception from the action is kept for the consuming thread, which
+                        // rethrows it to the caller.
+                        try
+                        {
+                            this.VisitorAction(this.Item);
+                        }
+                        catch (Exception ex)
+                        {
+                            _error = ex;
+                        }
                         // Tells the enumerating thread that Item may now be replaced.
                         SignalVisitorIdle.Set();
                     }

@@ -47,13 +47,18 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
             // The same type and name always give back the same ParameterExpression instance.
             // Expression trees match parameters by reference, so a lambda's parameter list and its
             // body rebuilt separately resolve to one object.
-            if (_usableParameters.ContainsKey(key))
-                result = _usableParameters[key];
-            else
+            // The shared dictionary is locked, so trees converted on several threads at once can't
+            // corrupt it.
+            lock (_usableParameters)
             {
-                result = Expression.Parameter(type, name);
+                if (_usableParameters.ContainsKey(key))
+                    result = _usableParameters[key];
+                else
+                {
+                    result = Expression.Parameter(type, name);
 
-                _usableParameters.Add(key, result);
+                    _usableParameters.Add(key, result);
+                }
             }
 
             return result;

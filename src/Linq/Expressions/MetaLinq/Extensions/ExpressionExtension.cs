@@ -48,6 +48,9 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Extensions
                     ex = parameter;
                     yield return ex;
                 }
+                // The invoked lambda or delegate comes after the arguments.
+                ex = (source as InvocationExpression).Expression;
+                yield return ex;
             }
             else if (source is ListInitExpression)
             {
@@ -57,10 +60,12 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Extensions
             }
             else if (source is MemberExpression)
             {
-                // For a static member this is null, and null is yielded. Nodes then yields that
-                // null as a node.
-                ex = (source as MemberExpression).Expression;
-                yield return ex;
+                // A static member has no target, and nothing is yielded.
+                if ((source as MemberExpression).Expression != null)
+                {
+                    ex = (source as MemberExpression).Expression;
+                    yield return ex;
+                }
             }
             else if (source is MemberInitExpression)
             {
