@@ -85,28 +85,32 @@ namespace Quasaren.Core.Compressions
             try
             {
 
-                using(process = Process.Start(info))
+                process = Process.Start(info);
+                try
                 {
-                    // Idle priority keeps archiving from competing with foreground work. This
-                    // throws if the process has already exited, and the catch below then handles
-                    // it.
+                    // Idle priority keeps archiving from competing with foreground work.
                     process.PriorityClass = ProcessPriorityClass.Idle;
-
-                    // Zero or a negative timeout waits with no limit.
-                    if (millisecsTimeOut > 0)
-                    {
-                        // The result of the timed wait is not checked, so the method returns the
-                        // same way whether or not the archiver finished.
-                        process.WaitForExit(millisecsTimeOut);
-                    }
-                    else
-                        process.WaitForExit();
                 }
+                catch (InvalidOperationException)
+                {
+                    // An archiver that has already exited has no priority to set.
+                }
+
+                // Zero or a negative timeout waits with no limit.
+                if (millisecsTimeOut > 0)
+                {
+                    // An archiver still running when the time is up is a failure; the catch below
+                    // kills it.
+                    if (!process.WaitForExit(millisecsTimeOut))
+                        throw new TimeoutException(string.Format("{0} did not end within {1} ms.", command, millisecsTimeOut));
+                }
+                else
+                    process.WaitForExit();
             }
             catch (Exception ex)
             {
-                // Errors are published and not rethrown, so callers get no exception when the
-                // archive fails.
+                // Errors are published, then reach the caller, so a failed archive is not taken
+                // for a made one.
                 Exceptions.ExceptionLogger.Publish(ex);
 
                 // The process is null when Start itself failed. Only a process that is still
@@ -114,6 +118,15 @@ namespace Quasaren.Core.Compressions
                 if (process != null && !process.HasExited)
                 {
                     process.Kill();
+                }
+                throw;
+            }
+            finally
+            {
+                // Disposed only here, so the catch above can still ask the process whether it runs.
+                if (process != null)
+                {
+                    process.Dispose();
                 }
             }
         }

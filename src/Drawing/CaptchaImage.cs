@@ -123,9 +123,12 @@ namespace Quasaren.Core.Drawing
 		{
 			SizeF s;
 			float n= recToFont.Height + 1;
-			Font f;
+			Font f = null;
 			do
 			{
+				// A font too wide for the slot is released before the next, smaller one.
+				if ( f != null )
+					f.Dispose ();
 				n--;
 				f = new Font ( fontFamily , n , style );
 				s = g.MeasureString ( text , f );

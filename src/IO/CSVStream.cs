@@ -45,7 +45,7 @@ namespace Quasaren.Core.IO
         }
 
         /// <summary>
-        /// Splits only the next line. At end of input ReadLine returns null and Split then throws.
+        /// Splits only the next line. At end of input the result is null, as the reader's is.
         /// </summary>
         public String[] ReadLine(char separator) 
         { 
@@ -53,6 +53,8 @@ namespace Quasaren.Core.IO
             { 
                 List<String> returnValue = new List<string>(); 
                 String allText = _textReader.ReadLine(); 
+                if (allText == null)
+                    return null;
                 foreach (var readCsvString in allText.Split(separator)) 
                 {
                     returnValue.Add(readCsvString);

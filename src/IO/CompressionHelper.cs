@@ -60,9 +60,10 @@ namespace Quasaren.Core.IO
                 ms.Position = 0;
                 using (var zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    // A single Read call fills the buffer only as far as the stream returns in
-                    // that call.
-                    zip.Read(buffer, 0, buffer.Length);
+                    // Read calls go on until the buffer is full, as one call may return less.
+                    int read = 0, count;
+                    while (read < buffer.Length && (count = zip.Read(buffer, read, buffer.Length - read)) > 0)
+                        read += count;
                 }
 
                 return Encoding.UTF8.GetString(buffer);

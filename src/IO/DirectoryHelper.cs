@@ -82,9 +82,8 @@ namespace Quasaren.Core.IO
         public static void TrimDirectoryFileSize(string directoryPath, Int64 maxSize, string fileExtension, Boolean isRecursive)
         {
 
-            // The total may include subdirectories when isRecursive, but only files directly in
-            // directoryPath are deleted, so the loop can empty that folder and still stay above
-            // maxSize.
+            // The total includes subdirectories when isRecursive, and so do the files that can be
+            // deleted.
             ByteUnit size = DirectorySize(directoryPath, "*" + fileExtension, isRecursive);
             Int64 newsize = size.Bytes;
 
@@ -92,7 +91,7 @@ namespace Quasaren.Core.IO
             {
 
                 // An empty fileExtension gives the pattern "*", which selects every file.
-                List<FileInfo> fileList = new List<FileInfo>(new DirectoryInfo(directoryPath).GetFiles("*" + fileExtension));
+                List<FileInfo> fileList = new List<FileInfo>(new DirectoryInfo(directoryPath).GetFiles("*" + fileExtension, isRecursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly));
 
                 // Sort list by age, oldest first
                 fileList.Sort((FileInfo a, FileInfo b) => a.LastWriteTime.CompareTo(b.LastWriteTime));
@@ -201,8 +200,9 @@ namespace Quasaren.Core.IO
 
         public static Boolean IsExternalPath(string sourcePath)
         {
-            // Any single leading backslash counts, including drive-relative paths like "\dir".
-            return sourcePath.StartsWith(@"\");
+            // Only a leading double backslash starts a network share; "\dir" is relative to the
+            // drive.
+            return sourcePath.StartsWith(@"\\");
         }
 
         public static string GetRootPath(string sourcePath)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 
@@ -115,6 +116,7 @@ namespace Quasaren.Core.Threading
 
             signal = new AutoResetEvent(false);
             counter = maxThreadCount;
+            Exception error = null;
             context = ThreadingContext.GetBackupContext();
             // Queue all task to Threads
             for (i = 0; i < maxThreadCount; ++i)
@@ -124,30 +126,45 @@ namespace Quasaren.Core.Threading
                     code = new WaitCallback(
                     delegate(Object o)
                     {
-                        context.Restore();
-
-                        int self = (int)o;
-                        for (int j = self * workLoadChunkSize;
-                                 j < ((self + 1 == maxThreadCount) ? size : (self + 1) * workLoadChunkSize);
-                                 ++j)
+                        try
                         {
-                            body(j + initial);
+                            context.Restore();
+
+                            int self = (int)o;
+                            for (int j = self * workLoadChunkSize;
+                                     j < ((self + 1 == maxThreadCount) ? size : (self + 1) * workLoadChunkSize);
+                                     ++j)
+                            {
+                                body(j + initial);
+                            }
                         }
-
-                        // The last item to finish releases the waiting caller. An exception in
-                        // body kills that pool thread before the decrement, and WaitOne then
-                        // blocks forever.
-                        if (Interlocked.Decrement(ref counter) == 0)
+                        catch (Exception ex)
                         {
-                            signal.Set();
+                            // The first exception of a body is kept for the caller.
+                            Interlocked.CompareExchange(ref error, ex, null);
+                        }
+                        finally
+                        {
+                            // The last item to finish releases the waiting caller, also when a
+                            // body threw.
+                            if (Interlocked.Decrement(ref counter) == 0)
+                            {
+                                signal.Set();
+                            }
                         }
                     });
 
                 ThreadPool.QueueUserWorkItem(code, i);
             }
 
-            // Blocks until all queued items have finished.
+            // Blocks until all queued items have finished, then throws what a body threw, as the
+            // loop on one processor does.
             signal.WaitOne();
+            signal.Close();
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
         }
 
         /// <summary>
@@ -173,6 +190,7 @@ namespace Quasaren.Core.Threading
 
             signal = new AutoResetEvent(false);
             counter = maxThreadCount;
+            Exception error = null;
             IEnumerator<T> enumerator = collection.GetEnumerator();
             bool hasNext = true;
             context = ThreadingContext.GetBackupContext();
@@ -183,44 +201,63 @@ namespace Quasaren.Core.Threading
                     code = new WaitCallback(
                     delegate(Object o)
                     {
-                        context.Restore();
-                        while (hasNext)
+                        try
                         {
-                            T variable = default(T);
-                            bool hasDatum = false;
-                            // MoveNext and Current are read under the lock so that each element
-                            // goes to exactly one item. The body runs outside the lock.
-                            lock (enumerator)
+                            context.Restore();
+                            while (hasNext)
                             {
-                                // hasNext is checked again inside the lock because another item
-                                // may have exhausted the enumerator after the unlocked check.
-                                if (hasNext)
+                                T variable = default(T);
+                                bool hasDatum = false;
+                                // MoveNext and Current are read under the lock so that each element
+                                // goes to exactly one item. The body runs outside the lock.
+                                lock (enumerator)
                                 {
-                                    hasNext = enumerator.MoveNext();
+                                    // hasNext is checked again inside the lock because another item
+                                    // may have exhausted the enumerator after the unlocked check.
                                     if (hasNext)
                                     {
-                                        variable = enumerator.Current;
-                                        hasDatum = true;
+                                        hasNext = enumerator.MoveNext();
+                                        if (hasNext)
+                                        {
+                                            variable = enumerator.Current;
+                                            hasDatum = true;
+                                        }
                                     }
                                 }
-                            }
-                            if (hasDatum)
-                            {
-                                body(variable);
+                                if (hasDatum)
+                                {
+                                    body(variable);
+                                }
                             }
                         }
-                        // The last item to finish releases the waiting caller. The enumerator is
-                        // never disposed.
-                        if (Interlocked.Decrement(ref counter) == 0)
+                        catch (Exception ex)
                         {
-                            signal.Set();
+                            // The first exception of a body is kept for the caller.
+                            Interlocked.CompareExchange(ref error, ex, null);
+                        }
+                        finally
+                        {
+                            // The last item to finish releases the waiting caller, also when a
+                            // body threw.
+                            if (Interlocked.Decrement(ref counter) == 0)
+                            {
+                                signal.Set();
+                            }
                         }
                     });
 
                 ThreadPool.QueueUserWorkItem(code, i);
             }
 
+            // Once every item has finished, the enumerator and the event are released and what a
+            // body threw reaches the caller.
             signal.WaitOne();
+            signal.Close();
+            enumerator.Dispose();
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
         }
 
         /// <summary>

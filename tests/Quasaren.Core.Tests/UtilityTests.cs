@@ -159,6 +159,16 @@ namespace Quasaren.Core.Tests
 
             Assert.Equal("alpha", File.ReadAllText(Path.Combine(target, "a.txt")));
             Assert.Equal("beta", File.ReadAllText(Path.Combine(target, "sub", "b.txt")));
+
+            Assert.Throws<System.ComponentModel.Win32Exception>(() => Winrar.Rar(source, archive, 30000, Path.Combine(target, "missing-rar")));
+
+            // An archiver still running at the time-out is reported and stopped.
+            string slow = Path.Combine(NewDirectory(), "slow-rar");
+            File.WriteAllText(slow, "#!/bin/sh\nsleep 1\ntouch \"$0.done\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + slow).WaitForExit();
+            Assert.Throws<TimeoutException>(() => Winrar.Rar(source, archive, 200, slow));
+            Thread.Sleep(1500);
+            Assert.False(File.Exists(slow + ".done"));
         }
 
         [Fact]
@@ -181,6 +191,8 @@ namespace Quasaren.Core.Tests
 
             DirectoryHelper.TrimDirectoryFileSize(dir, 2500, ".log", false);
             Assert.Equal(new[] { "f1.log", "f2.log" }, Directory.GetFiles(dir, "*.log").Select(Path.GetFileName).OrderBy(n => n));
+            DirectoryHelper.TrimDirectoryFileSize(dir, 400, ".log");
+            Assert.Equal(0, DirectoryHelper.DirectorySize(dir, "*.log").Bytes);
 
             Assert.Equal(@"a\", DirectoryHelper.EnsureDirectoryPathFinishWithSeparator("a"));
             Assert.True(DirectoryHelper.IsExternalPath(@"\\srv\share\f.txt"));
@@ -193,6 +205,7 @@ namespace Quasaren.Core.Tests
             var csv = new CSVStream(new StringReader("a;b;;c\nd;e\n"));
             Assert.Equal(new[] { "a", "b", "", "c" }, csv.ReadLine(';'));
             Assert.Equal(new[] { "d", "e" }, csv.ReadLine(';'));
+            Assert.Null(csv.ReadLine(';'));
             Assert.Equal(new[] { "a", "b", "c" }, new CSVStream(new StringReader("a;b;;c")).ReadAllEntry(';', true));
 
             Assert.Equal(3, new ByteUnit(3L * 1024 * 1024).MegaBytes);
@@ -237,6 +250,9 @@ namespace Quasaren.Core.Tests
             Parallel.For(0, 1000, i => TraceLogger.LogMessage("item " + i));
             TraceLogger.LeaveCurrentContext();
             Assert.All(TraceLog.WaitFor(1000).OfType<FlatTraceMessageEntity>(), m => Assert.Matches("^b1-[0-9]+$", m.Context));
+
+            Assert.Equal("body broke", Assert.Throws<InvalidOperationException>(() => Parallel.For(10, i => { if (i == 3) throw new InvalidOperationException("body broke"); })).Message);
+            Assert.Equal("item broke", Assert.Throws<InvalidOperationException>(() => Parallel.ForEach(new[] { 1, 2, 3 }, i => { if (i == 2) throw new InvalidOperationException("item broke"); })).Message);
 
             int done = 0;
             Parallel.Do(() => Interlocked.Increment(ref done), () => Interlocked.Increment(ref done), () => Interlocked.Increment(ref done));

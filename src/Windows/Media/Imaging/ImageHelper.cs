@@ -30,13 +30,17 @@ namespace Quasaren.Core.Windows.Media.Imaging
             
             var img = source as BitmapImage;
 
+            // Bytes that can't be decoded are given back as they are, as the thumbnail does.
+            if (img == null)
+                return imageBytes;
+
             // The band offset grows with the text: a 5-character label gives 5 * 6 + 4 = 34, so
             // the band starts 34 units from the right edge.
             int fontSize = textStr.Length * 6 + 4;
                 
-            // The target bitmap keeps the source size and DPI, so the output has the same
-            // dimensions as the input.
-            var bmp = new RenderTargetBitmap(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height), img.DpiX, img.DpiY, PixelFormats.Default);
+            // The target bitmap keeps the source's pixel size and DPI, so the output has the same
+            // dimensions as the input and img.Width and img.Height, in units, span it.
+            var bmp = new RenderTargetBitmap(img.PixelWidth, img.PixelHeight, img.DpiX, img.DpiY, PixelFormats.Default);
 
             var ft = new FormattedText(textStr, new System.Globalization.CultureInfo(""), FlowDirection.LeftToRight, new Typeface("Arial"), 11, Brushes.Black);
 
@@ -49,9 +53,9 @@ namespace Quasaren.Core.Windows.Media.Imaging
             Brush whiteFillBrush = new SolidColorBrush(Colors.White); 
             whiteFillBrush.Opacity = 0.5;
 
-            // The band is always 40 wide, so labels longer than 6 characters start further left
-            // than 40 units and the band no longer reaches the right edge.
-            dc.DrawRectangle(whiteFillBrush, new Pen(), new Rect(Convert.ToInt32(img.Width) - fontSize, Convert.ToInt32(img.Height) - 12, 40, 12));
+            // The band is as wide as its offset, so it runs from the label's start to the right
+            // edge.
+            dc.DrawRectangle(whiteFillBrush, new Pen(), new Rect(Convert.ToInt32(img.Width) - fontSize, Convert.ToInt32(img.Height) - 12, fontSize, 12));
            
             // Text starts 2 units right of the band's left edge and on the band's top line.
             dc.DrawText(ft, new Point(Convert.ToInt32(img.Width) - (fontSize - 2), Convert.ToInt32(img.Height - 12)));
@@ -83,9 +87,8 @@ namespace Quasaren.Core.Windows.Media.Imaging
 
             if (source != null)
             {
-                // Images no larger than 40x40 are kept at their size, whatever width and height
-                // were passed.
-                if (source.Width <= DefaultThumbnailWidth && source.Height <= DefaultThumbnailHeight)
+                // Images no larger than the width and height passed are kept at their size.
+                if (source.Width <= width && source.Height <= height)
                 {
                     //smaller than maximal size, save directly
                     result = source;

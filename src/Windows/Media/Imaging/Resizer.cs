@@ -246,19 +246,11 @@ namespace Quasaren.Core.Windows.Media.Imaging
                 newHeight = (int)(oldHeight * ((double)newWidth / (double)oldWidth));
             }
 
-            // Uniform scales by the longer side, so the result fits within the requested box. For
-            // example, 3000x4000 into 800x600 uses factor 0.15 and gives 450x600.
+            // Uniform scales by the smaller of both ratios, so the result fits within the requested
+            // box. For example, 3000x4000 into 800x600 uses factor 0.15 and gives 450x600.
             if (settings.StretchMode == Stretch.Uniform)
             {
-                double factor = 0;
-                if (oldWidth < oldHeight)
-                {
-                    factor = (double)newHeight / (double)oldHeight;
-                }
-                else
-                {
-                    factor = (double)newWidth / (double)oldWidth;
-                }
+                double factor = System.Math.Min((double)newWidth / (double)oldWidth, (double)newHeight / (double)oldHeight);
 
                 newWidth = (int)(oldWidth * factor);
                 newHeight = (int)(oldHeight * factor);
