@@ -94,9 +94,9 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
-        public void ParametersCreatedOnSeveralThreadsAtOnceAreOnePerName()
+        public async Task ParametersCreatedOnSeveralThreadsAtOnceAreOnePerName()
         {
-            Task.WaitAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
+            await Task.WhenAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
             {
                 for (int i = 0; i < 20000; i++)
                     EditableParameterExpression.CreateParameter(typeof(int), t + "/" + i);

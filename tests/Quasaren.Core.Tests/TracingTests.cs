@@ -62,10 +62,10 @@ namespace Quasaren.Core.Tests
         }
 
         [Fact]
-        public void RecordsLoggedFromSeveralThreadsAtOnceAreAllWritten()
+        public async Task RecordsLoggedFromSeveralThreadsAtOnceAreAllWritten()
         {
             TraceLog.Clear();
-            Task.WaitAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
+            await Task.WhenAll(Enumerable.Range(0, 4).Select(t => Task.Run(() =>
             {
                 for (int i = 0; i < 500; i++)
                     TraceLogger.LogMessage(t + "/" + i);
