@@ -165,7 +165,7 @@ namespace Quasaren.Core.Xml
             {
                 // Text that isn't well-formed markup (a bare & or <, an HTML entity) is encoded
                 // whole, its BR tags kept.
-                return HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(inputText)).Replace("'", "&#39;").Replace("&lt;br /&gt;", "<br />");
+                return EncodeText(inputText).Replace("&lt;br /&gt;", "<br />");
             }
             CleanHtmlNodesValues(xmlDoc.ChildNodes);
 
@@ -180,17 +180,25 @@ namespace Quasaren.Core.Xml
             foreach (XmlNode node in xmlNodeList)
             {
                 if (node.NodeType == XmlNodeType.Text)
-                    node.InnerText = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(node.InnerText)).Replace("'", "&#39;");
+                    node.InnerText = EncodeText(node.InnerText);
 
                 // Attribute values are cleaned as text is, so the final decode can't turn them
                 // into markup.
                 if (node.Attributes != null)
                     foreach (XmlAttribute attribute in node.Attributes)
-                        attribute.Value = HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(attribute.Value)).Replace("'", "&#39;");
+                        attribute.Value = EncodeText(attribute.Value);
                 
                 if (node.HasChildNodes)
                     CleanHtmlNodesValues(node.ChildNodes);
             }
+        }
+
+        /// <summary>
+        /// Text HTML-encoded once, whatever entities it held, with its apostrophes as &amp;#39;.
+        /// </summary>
+        private static string EncodeText(string text)
+        {
+            return HttpUtility.HtmlEncode(HttpUtility.HtmlDecode(text)).Replace("'", "&#39;");
         }
 
         /// <summary>
