@@ -52,10 +52,15 @@ namespace Quasaren.Core.Tests
 
         private static string NewDatabase(params Product[] rows)
         {
+            return NewDatabase("TEXT", rows);
+        }
+
+        private static string NewDatabase(string cultureType, params Product[] rows)
+        {
             string connectionString = "Data Source=" + Path.Combine(Path.GetTempPath(), "qc-" + Guid.NewGuid().ToString("N") + ".db");
             using (var db = new ShopContext(connectionString))
             {
-                db.ExecuteCommand("CREATE TABLE Product (Id INTEGER, CultureID TEXT, Name TEXT, Status INTEGER, ActiveFrom DATETIME, ActiveTo DATETIME, PRIMARY KEY (Id, CultureID))");
+                db.ExecuteCommand("CREATE TABLE Product (Id INTEGER, CultureID " + cultureType + ", Name TEXT, Status INTEGER, ActiveFrom DATETIME, ActiveTo DATETIME, PRIMARY KEY (Id, CultureID))");
                 db.Products.InsertAllOnSubmit(rows);
                 db.SubmitChanges();
             }
@@ -84,6 +89,14 @@ namespace Quasaren.Core.Tests
                 var french = new BaseFilterArgs(new CultureInfo("fr-FR"));
                 Assert.Equal(new[] { "chaise", "table" }, db.Products.FilterCulture(french).OrderBy(p => p.Id).Select(p => p.Name).ToArray());
                 Assert.Equal(StatusType.UseDefaultCulture, french.Status);
+            }
+
+            // SQL Server's NCHAR(5) keeps the invariant culture as five blanks, equal to "" when
+            // trailing blanks are ignored.
+            using (var db = new ShopContext(NewDatabase("TEXT COLLATE RTRIM", Row(1, "     ", "chair"), Row(1, "fr-FR", "chaise"), Row(2, "     ", "table"))))
+            {
+                var french = new BaseFilterArgs(new CultureInfo("fr-FR"));
+                Assert.Equal(new[] { "chaise", "table" }, db.Products.FilterCulture(french).OrderBy(p => p.Id).Select(p => p.Name).ToArray());
             }
         }
 

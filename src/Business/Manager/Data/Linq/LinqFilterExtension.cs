@@ -503,9 +503,10 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
             //Test to know if the query match what was expected.
             var postframe = Expression.PropertyOrField(firstCP, "CultureIDValue");
-            // A CultureDef winner maps onto rows stored with an empty culture. For example, a winner
-            // "1" becomes "" and matches a row whose CultureID is ""; any other winner is kept whole.
-            var replacedString = Expression.Condition(Expression.Equal(postframe, idcst), testNullId, postframe);
+            // A winner made of CultureDef alone maps onto rows stored with an empty or blank culture.
+            // For example, a winner "1" or "11111" (blanks replaced above) becomes "" and matches a
+            // row whose CultureID is "" or "     "; any other winner, such as es-419, is kept whole.
+            var replacedString = Expression.Condition(Expression.Equal(Expression.Call(postframe, rightMethodInfo, new[] { idcst, testNullId }), testNullId), testNullId, postframe);
 
             var body2 = Expression.Equal(Expression.PropertyOrField(pltmt, CultureToken), replacedString);
 
