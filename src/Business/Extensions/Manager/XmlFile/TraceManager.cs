@@ -74,8 +74,8 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 			{
 				// Only files with the .nmslog extension in the root folder are read; subfolders
 				// are not searched.
-				var v = Directory.GetFiles(args.RootPath, "*.nmslog");
-				foreach (var item in v)
+				var files = Directory.GetFiles(args.RootPath, "*" + TraceWriter.LogFileExtention);
+				foreach (var item in files)
 				{
 					using (StreamReader stream = new StreamReader(item))
 					{
@@ -90,14 +90,14 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 						if (entity.CompressedLogs != null)
 						{
 							// compressed item: decompress item and add content to document
-							foreach (var v1 in entity.CompressedLogs)
+							foreach (var compressedLog in entity.CompressedLogs)
 							{
 								// Each compressed block holds rootless records too, so it gets the
 								// same Trace wrapper after decompression.
-								FlatTraceEntity ent = SerializationHelper.XmlDeserializeFromString<FlatTraceEntity>("<Trace>" + CompressionHelper.Decompress(v1.Log) + "</Trace>");
-								if (ent.Items != null)
+								FlatTraceEntity decompressed = SerializationHelper.XmlDeserializeFromString<FlatTraceEntity>("<Trace>" + CompressionHelper.Decompress(compressedLog.Log) + "</Trace>");
+								if (decompressed.Items != null)
 								{
-									list.AddRange(ent.Items);
+									list.AddRange(decompressed.Items);
 								}
 							}
 						}
@@ -120,52 +120,50 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 		/// </summary>
 		public BaseTraceEntityList ConvertFlatTraceListToBaseTraceEntityList(ConvertFlatTraceListToBaseTraceEntityListArgs args)
 		{
-			BaseTraceEntityList tree = new BaseTraceEntityList();
-			foo d = new foo();
+			ContextNode root = new ContextNode();
 			// Parent passed to the first level only; children of the root node end up in
-			// d.Obj.InnerTraces.
-			BaseTraceEntity b = new BaseTraceEntity();
+			// root.Trace.InnerTraces.
+			BaseTraceEntity rootParent = new BaseTraceEntity();
 			foreach (BaseFlatTraceEntity entity in args.FlatTraces)
 			{
 				// Order matters: a record placed before its parent is kept, and its children move
 				// onto the parent record when the parent arrives.
-				d.Add(entity, entity.Context.Split('-'), 0, b);
+				root.Add(entity, entity.Context.Split('-'), 0, rootParent);
 			}
-			tree = d.Obj.InnerTraces;
-			return tree;
+			return root.Trace.InnerTraces;
 		}
 
 		/// <summary>
-		/// One node per context segment, with its children keyed by segment text. Obj starts as an
+		/// One node per context segment, with its children keyed by segment text. Trace starts as an
 		/// "Unknown" placeholder until a record ends on this node.
 		/// </summary>
-		private class foo
+		private class ContextNode
 		{
-			public foo()
+			public ContextNode()
 			{
-				this.Dic = new Dictionary<string, foo>();
-				this.Obj = new BaseTraceEntity();
-				this.Obj.Context = "Unknown";
+				this.Children = new Dictionary<string, ContextNode>();
+				this.Trace = new BaseTraceEntity();
+				this.Trace.Context = "Unknown";
 			}
 
-			private Dictionary<string, foo> Dic { get; set; }
+			private Dictionary<string, ContextNode> Children { get; set; }
 
-			public BaseTraceEntity Obj { get; set; }
+			public BaseTraceEntity Trace { get; set; }
 
 			public void Add(BaseFlatTraceEntity entity, string[] split, int level, BaseTraceEntity parent)
 			{
 				if (level < split.Length)
 				{
 					// Add my branch if it doesn't exist
-					if (!this.Dic.ContainsKey(split[level]))
+					if (!this.Children.ContainsKey(split[level]))
 					{
-						this.Dic.Add(split[level], new foo());
+						this.Children.Add(split[level], new ContextNode());
 						// The new branch stands in the tree as its placeholder until a record of its own arrives.
-						this.Obj.InnerTraces.Add(this.Dic[split[level]].Obj);
+						this.Trace.InnerTraces.Add(this.Children[split[level]].Trace);
 					}
 
 					// Call the Add method recursively
-					this.Dic[split[level]].Add(entity, split, level + 1, this.Obj);
+					this.Children[split[level]].Add(entity, split, level + 1, this.Trace);
 				}
 				else
 				{
@@ -173,11 +171,11 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 					// the parent and the children gathered so far; later records with the same
 					// context stand beside it.
 					BaseTraceEntity typed = TraceManager.GetTypedTraceEntity(entity);
-					if (this.Obj.Context != typed.Context)
+					if (this.Trace.Context != typed.Context)
 					{
-						typed.InnerTraces.AddRange(this.Obj.InnerTraces);
-						parent.InnerTraces[parent.InnerTraces.IndexOf(this.Obj)] = typed;
-						this.Obj = typed;
+						typed.InnerTraces.AddRange(this.Trace.InnerTraces);
+						parent.InnerTraces[parent.InnerTraces.IndexOf(this.Trace)] = typed;
+						this.Trace = typed;
 					}
 					else
 					{
