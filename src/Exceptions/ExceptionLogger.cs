@@ -215,12 +215,12 @@ namespace Quasaren.Core.Exceptions
         /// </summary>
         private static void BuildExceptionStringXml(StringBuilder sb, Exception ex, string askerUrl, string details, string prefix)
         {
-            using (MemoryStream mm = new MemoryStream())
+            using (MemoryStream stream = new MemoryStream())
             {
-                using (StreamWriter sw = new StreamWriter(mm))
+                using (StreamWriter writer = new StreamWriter(stream))
                 {
                     //write xml
-                    XmlAttributeFormatter formatter = new XmlAttributeFormatter(sw, ex);
+                    XmlAttributeFormatter formatter = new XmlAttributeFormatter(writer, ex);
                     formatter.QuasarenAdditionalInfo[ExceptionLoggerResx.Url] = askerUrl;
                     formatter.QuasarenAdditionalInfo[ExceptionLoggerResx.Details] = details;
                     formatter.QuasarenAdditionalInfo[ExceptionLoggerResx.Prefix] = prefix;
@@ -230,12 +230,11 @@ namespace Quasaren.Core.Exceptions
                     //get xml
                     formatter.Writer.Close();
                     // Rewind so the reader starts at the beginning of the written XML.
-                    mm.Position = 0;
+                    stream.Position = 0;
 
-                    using (StreamReader sr = new StreamReader(mm))
+                    using (StreamReader reader = new StreamReader(stream))
                     {
-                        string serializedException = sr.ReadToEnd();
-                        sb.Append(serializedException);
+                        sb.Append(reader.ReadToEnd());
                     }
                 }
             }
@@ -245,7 +244,7 @@ namespace Quasaren.Core.Exceptions
         {
             // Adds the current HTTP context to the XML header; the event args are cast to
             // XmlEditingEventArgs.
-            HttpContextHelper.WriteHttpContextDescription(((XmlEditingEventArgs)(object)e).XmlWriter, ((XmlEditingEventArgs)(object)e).ExceptionWhileLoggingList);
+            HttpContextHelper.WriteHttpContextDescription(((XmlEditingEventArgs)e).XmlWriter, ((XmlEditingEventArgs)e).ExceptionWhileLoggingList);
         }
 
         private static void LogExceptionInFile(Exception ex, string prefix, string defaultPublishDirectory, string exceptionXml)
@@ -283,7 +282,7 @@ namespace Quasaren.Core.Exceptions
                 FileHandlerProperties fileProperties = ExceptionHandlingConfigSection.Default.File;
                 if (fileProperties != null && fileProperties.MbMaxSizeLong > 0)
                     return ByteUnit.MegaByteToByte(fileProperties.MbMaxSizeLong);
-                return ByteUnit.MegaByteToByte(50L);
+                return ByteUnit.MegaByteToByte(FileHandlerProperties.DefaultMaxExceptionMegaByteFileSize);
             }
         }
 
@@ -298,7 +297,7 @@ namespace Quasaren.Core.Exceptions
                 FileHandlerProperties fileProperties = ExceptionHandlingConfigSection.Default.File;
                 if (fileProperties != null && fileProperties.CleanFileProbabilityInt >= 0 && fileProperties.CleanFileProbabilityInt <= 100)
                     return fileProperties.CleanFileProbabilityInt;
-                return 10;
+                return FileHandlerProperties.DefaultCleanFileProbability;
             }
         }
 
@@ -384,9 +383,9 @@ namespace Quasaren.Core.Exceptions
 
         private static void LogExceptionInTraceLogger(Exception ex, string prefix, string defaultPublishDirectory, string exceptionXml)
         {
-            TraceLoggerHandlerProperties tracePropertis = ExceptionHandlingConfigSection.Default.TraceLogger;
+            TraceLoggerHandlerProperties traceProperties = ExceptionHandlingConfigSection.Default.TraceLogger;
             // A missing TraceLogger section means nothing is traced.
-            if (tracePropertis != null && tracePropertis.IsEnabled)
+            if (traceProperties != null && traceProperties.IsEnabled)
             {
                 Diagnostics.TraceLogger.LogException(ex, prefix, exceptionXml);
             }

@@ -29,7 +29,7 @@ namespace Quasaren.Core.Exceptions
         /// Attribute names already used on the current element, new for each element; a repeated
         /// name gets a numeric suffix.
         /// </summary>
-        private Quasaren.Core.Collections.Generic.Set<string> _attribNameSet = new Quasaren.Core.Collections.Generic.Set<string>();
+        private Set<string> _attribNameSet = new Set<string>();
 
         private NameValueCollection _quasarenAdditionalInfo;
         public event EventHandler AppendingToHeader;
@@ -292,7 +292,7 @@ namespace Quasaren.Core.Exceptions
         /// Left empty on purpose: the additional information is already written in the BaseContext
         /// part of the head.
         /// </summary>
-        protected override void WriteAdditionalInfo(System.Collections.Specialized.NameValueCollection additionalInformation)
+        protected override void WriteAdditionalInfo(NameValueCollection additionalInformation)
         {
         }
         #endregion

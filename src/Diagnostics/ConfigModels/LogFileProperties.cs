@@ -37,7 +37,7 @@ namespace Quasaren.Core.Diagnostics.ConfigModels
             Directory = string.Empty;
             MbMaxSize = DefaultMaxLogMegaByteFileSize.ToString();
             CleanFileProbability = DefaultCleanFileProbability.ToString();
-            LogType = "xml";
+            LogType = LoggerConfigSection.LogType_Xml;
         }
         [XmlAttribute]
         public string Enabled { get; set; }

@@ -35,7 +35,7 @@ namespace Quasaren.Core.Business.Extensions.Globalization
                     lock (typeof(ICultureManager))
                     {
                         CultureManagerConfigurationSection section =
-                            ConfigurationManager.GetSection("cultureManager") as CultureManagerConfigurationSection;
+                            ConfigurationManager.GetSection(CultureManagerConfigurationSection.Name) as CultureManagerConfigurationSection;
 
                         // Without a "cultureManager" section the property returns null and retries
                         // the lookup on every access.
@@ -44,8 +44,8 @@ namespace Quasaren.Core.Business.Extensions.Globalization
                             // Type.GetType with throwOnError true raises for an unresolvable name,
                             // and the type needs a public parameterless constructor or Invoke
                             // fails on a null constructor.
-                            Type t = Type.GetType(section.Type, true);
-                            ConstructorInfo constructor = t.GetConstructor(new Type[0]);
+                            Type type = Type.GetType(section.Type, true);
+                            ConstructorInfo constructor = type.GetConstructor(new Type[0]);
                             _cultureManager = (ICultureManager)constructor.Invoke(new object[0]);
                         }
                     }
