@@ -48,10 +48,9 @@ namespace Quasaren.Core.Configuration
         /// </summary>
         public static bool GetProperBoolSetting(string configKey, bool defaultValue)
         {
-            bool TestResult;
-            var IsBool = bool.TryParse(GetProperSetting(configKey, defaultValue.ToString()), out TestResult);
-            if (IsBool)
-                return TestResult;
+            bool result;
+            if (bool.TryParse(GetProperSetting(configKey, defaultValue.ToString()), out result))
+                return result;
             else
                 return defaultValue;
         }

@@ -25,8 +25,7 @@ namespace Quasaren.Core.Diagnostics
       get
       {
         List<string> ids = ConvertAll<string>(x => x.Id);
-        string id = string.Join(LogContextIdSeperator, ids.ToArray());
-        return id;
+        return string.Join(LogContextIdSeperator, ids.ToArray());
       }
     }
 

@@ -50,7 +50,7 @@ namespace Quasaren.Core.Diagnostics
         public static void LeaveCurrentContext(Stopwatch stopWatch)
         {
             // The duration is sent in seconds, so 1500 ms becomes 1.5.
-            ServiceFactory.Trace.LeaveCurrentContext(new LeaveCurrentContextArgs((double)stopWatch.Elapsed.TotalMilliseconds/1000.0));
+            ServiceFactory.Trace.LeaveCurrentContext(new LeaveCurrentContextArgs(stopWatch.Elapsed.TotalMilliseconds/1000.0));
         }
 
         /// <summary>
@@ -179,8 +179,7 @@ namespace Quasaren.Core.Diagnostics
         {
             // Took is stored in seconds, so 250 ms becomes 0.25.
             ServiceFactory.Trace.TraceTime(new TraceTimeArgs(
-                new FlatTraceTimeEntity(TraceContextHelper.ContextString, DateTime.Now, method, elapsed.TotalMilliseconds / 1000, kind)
-                    {}));
+                new FlatTraceTimeEntity(TraceContextHelper.ContextString, DateTime.Now, method, elapsed.TotalMilliseconds / 1000, kind)));
         }
 
 

@@ -62,10 +62,10 @@ namespace Quasaren.Core.Business.Services
 
                         if (LoggerConfigSection.Default.File.Filter.IsMethodOutputEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
                         {
-                            string ouputXml = CustomXmlDescriptor.Describe(result.ReturnValue);
+                            string outputXml = CustomXmlDescriptor.Describe(result.ReturnValue);
 
                             // Output parameters are described with the same helper as the inputs.
-                            TraceLogger.LogMethodOutput(ouputXml, CustomXmlDescriptor.Describe(GetInputParameters(result.Outputs)));
+                            TraceLogger.LogMethodOutput(outputXml, CustomXmlDescriptor.Describe(GetInputParameters(result.Outputs)));
                         }
 
                         if (result.Exception != null && LoggerConfigSection.Default.File.Filter.IsExceptionEnabled && Quasaren.Core.Configuration.ConfiguratorControler.ShouldLog)
@@ -117,14 +117,12 @@ namespace Quasaren.Core.Business.Services
         {
             if (obj != null)
             {
-                SoapFormatter sf = new SoapFormatter();
+                SoapFormatter formatter = new SoapFormatter();
 
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    sf.Serialize(stream, obj);
-                    string xmlString = Encoding.UTF8.GetString(stream.ToArray());
-
-                    return xmlString;
+                    formatter.Serialize(stream, obj);
+                    return Encoding.UTF8.GetString(stream.ToArray());
                 }
 
             }

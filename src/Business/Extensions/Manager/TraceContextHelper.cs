@@ -16,15 +16,15 @@ namespace Quasaren.Core.Business.Extensions.Manager
         /// null until the getter creates a list.
         /// </summary>
         [System.ThreadStatic]
-        static Core.Diagnostics.LogContextList _logContexts = new Quasaren.Core.Diagnostics.LogContextList();
-        internal static Core.Diagnostics.LogContextList LogContexts
+        static LogContextList _logContexts = new LogContextList();
+        internal static LogContextList LogContexts
         {
             get
             {
                 // fix for webservice async requests
                 if (_logContexts == null)
                 {
-                    _logContexts = new Quasaren.Core.Diagnostics.LogContextList();
+                    _logContexts = new LogContextList();
                 }
                 return _logContexts;
             }
@@ -45,8 +45,7 @@ namespace Quasaren.Core.Business.Extensions.Manager
                 }
                 else
                 {
-                    var id = LogContexts.Id;
-                    return id;
+                    return LogContexts.Id;
                 }
             }
         }
@@ -56,7 +55,7 @@ namespace Quasaren.Core.Business.Extensions.Manager
             {
                 if (LogContexts == null)
                 {
-                    LogContexts = new Quasaren.Core.Diagnostics.LogContextList();
+                    LogContexts = new LogContextList();
                 }
                 // A null or empty id is replaced by a random positive number, so every section has
                 // a non-empty id.

@@ -205,24 +205,21 @@ namespace Quasaren.Core.Business.Extensions.Services
             // Reads always go through the XML file manager, regardless of the File and Debug
             // switches or ShouldLog.
             ITraceContract traceMethodManager = new XmlFileTraceManager();
-            BaseFlatTraceEntityList l = traceMethodManager.GetBaseFlatTraceEntityListFromFile(args);
-            return l;
+            return traceMethodManager.GetBaseFlatTraceEntityListFromFile(args);
         }
 
 
         public BaseFlatTraceEntityList GetBaseFlatTraceEntityListFromDataBase(GetBaseFlatTraceEntityListFromDataBaseArgs args)
         {
             ITraceContract traceMethodManager = new XmlFileTraceManager();
-            BaseFlatTraceEntityList l = traceMethodManager.GetBaseFlatTraceEntityListFromDataBase(args);
-            return l;
+            return traceMethodManager.GetBaseFlatTraceEntityListFromDataBase(args);
         }
 
 
         public BaseTraceEntityList ConvertFlatTraceListToBaseTraceEntityList(ConvertFlatTraceListToBaseTraceEntityListArgs args)
         {
             ITraceContract traceMethodManager = new XmlFileTraceManager();
-            BaseTraceEntityList l = traceMethodManager.ConvertFlatTraceListToBaseTraceEntityList(args);
-            return l;
+            return traceMethodManager.ConvertFlatTraceListToBaseTraceEntityList(args);
         }
 
 
@@ -245,16 +242,14 @@ namespace Quasaren.Core.Business.Extensions.Services
         public BaseTraceEntityList GetBaseTraceEntityListFromFile(GetBaseTraceEntityListFromFileArgs args)
         {
             ITraceContract traceMethodManager = new XmlFileTraceManager();
-            BaseTraceEntityList l = traceMethodManager.GetBaseTraceEntityListFromFile(args);
-            return l;
+            return traceMethodManager.GetBaseTraceEntityListFromFile(args);
         }
 
 
         public BaseTraceEntityList GetBaseTraceEntityListFromDataBase(GetBaseTraceEntityListFromDataBaseArgs args)
         {
             ITraceContract traceMethodManager = new XmlFileTraceManager();
-            BaseTraceEntityList l = traceMethodManager.GetBaseTraceEntityListFromDataBase(args);
-            return l;
+            return traceMethodManager.GetBaseTraceEntityListFromDataBase(args);
         }
 
 

@@ -41,8 +41,7 @@ namespace Quasaren.Core.Business.Services.ConfigModels
             string methodConfigName = MethodInfoHelper.GetMethodConfigName(methodBase);
 
             string managerName = DefaultManager;
-            List<Method> methods = Methods;
-            foreach (Method currentMethod in methods)
+            foreach (Method currentMethod in Methods)
             {
                 if (currentMethod.Name.Equals(methodConfigName, StringComparison.CurrentCultureIgnoreCase))
                 {

@@ -58,14 +58,14 @@ namespace Quasaren.Core.Business.Extensions.Manager.XmlFile
 
             // The buffer is swapped before writing, so lines logged during the write go into the
             // new buffer.
-            StringBuilder _sb;
+            StringBuilder buffer;
             lock (typeof(TraceWriter))
             {
-                _sb = _sbFileLog;
+                buffer = _sbFileLog;
                 _sbFileLog = new StringBuilder();
             }
 
-            string content = _sb.ToString();
+            string content = buffer.ToString();
             if (!string.IsNullOrEmpty(content))
             {
                 if (LoggerConfigSection.Default.File.IsCompressionEnabled)
