@@ -8,7 +8,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Args
     public class TraceMessageArgs : BaseTraceArgs
     {
         #region Member
-        private FlatTraceMessageEntity ml;
+        private FlatTraceMessageEntity _traceMessage;
         #endregion
 
         #region construction
@@ -33,7 +33,7 @@ namespace Quasaren.Core.Business.Extensions.Models.Args
         /// <summary>
         /// Trace-Meldung
         /// </summary>
-        public FlatTraceMessageEntity TraceMessage { get => ml; set => ml = value; }
+        public FlatTraceMessageEntity TraceMessage { get => _traceMessage; set => _traceMessage = value; }
 
         #endregion
 
