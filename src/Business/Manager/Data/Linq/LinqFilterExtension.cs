@@ -97,8 +97,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             whereClause = AppendFilters<T>(filter, whereClause, q);
 
             LambdaExpression filterExpr = Expression.Lambda(whereClause, q);
-            IQueryable<T> query = t.Where((Expression<Func<T, bool>>)filterExpr);
-            return query;
+            return t.Where((Expression<Func<T, bool>>)filterExpr);
         }
 
         /// <summary>
@@ -113,13 +112,13 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             {
                 case ExpressionType.Call:
                     {
-                        EditableMethodCallExpression Call = ex as EditableMethodCallExpression;
+                        EditableMethodCallExpression call = ex as EditableMethodCallExpression;
                         // filterCultureIndex ends as the position of the first FilterCulture
                         // argument. Counting stops once the flag is set, so later matches are
                         // ignored.
                         bool filterCulture = false;
                         int filterCultureIndex = 0;
-                        Call.Arguments.ForEach((exp) =>
+                        call.Arguments.ForEach((exp) =>
                         {
                             if (exp is EditableMethodCallExpression && ((EditableMethodCallExpression)exp).Method.Name == "FilterCulture")
                             {
@@ -133,50 +132,50 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
                         if (filterCulture)
                         {
-                            EditableExpression q = Call.Arguments[filterCultureIndex];
-                            if (q is EditableMethodCallExpression)
+                            EditableExpression filterCultureCall = call.Arguments[filterCultureIndex];
+                            if (filterCultureCall is EditableMethodCallExpression)
                             {
                                 IDatabaseFilter filter = null;
-                                System.Data.Linq.DataContext dContext = null;
+                                System.Data.Linq.DataContext dataContext = null;
 
                                 // The table, the DataContext and the filter are usually closure
                                 // captures. Each one appears as a member access on a constant
                                 // holding the closure object, or one member level deeper. Their
                                 // public fields are scanned, and the first DataContext and first
                                 // IDatabaseFilter found are kept.
-                                foreach (EditableExpression ja in ((EditableMethodCallExpression)q).Arguments)
+                                foreach (EditableExpression argument in ((EditableMethodCallExpression)filterCultureCall).Arguments)
                                 {
-                                    if (ja is EditableMemberExpression)
+                                    if (argument is EditableMemberExpression)
                                     {
-                                        EditableMemberExpression memberExpression = ((EditableMemberExpression)ja);
+                                        EditableMemberExpression memberExpression = ((EditableMemberExpression)argument);
 
-                                        EditableConstantExpression Cts = null;
+                                        EditableConstantExpression closureConstant = null;
                                         if (memberExpression.Expression is EditableConstantExpression)
                                         {
-                                            Cts = ((EditableConstantExpression)memberExpression.Expression);
+                                            closureConstant = ((EditableConstantExpression)memberExpression.Expression);
                                         } else if (memberExpression.Expression is EditableMemberExpression && ((EditableMemberExpression)memberExpression.Expression).Expression is EditableConstantExpression)
                                         {
-                                            Cts = ((EditableConstantExpression)((EditableMemberExpression)memberExpression.Expression).Expression);
+                                            closureConstant = ((EditableConstantExpression)((EditableMemberExpression)memberExpression.Expression).Expression);
                                         }
-                                        if (Cts != null)
+                                        if (closureConstant != null)
                                         {
-                                            object oCTS = Cts.Value;
-                                            var FieldList = oCTS.GetType().GetFields();
-                                            if (FieldList.Length > 0)
+                                            object closure = closureConstant.Value;
+                                            var fields = closure.GetType().GetFields();
+                                            if (fields.Length > 0)
                                             {
-                                                foreach (var field in FieldList)
+                                                foreach (var field in fields)
                                                 {
-                                                    if (dContext == null && field.GetValue(oCTS) is System.Data.Linq.DataContext)
+                                                    if (dataContext == null && field.GetValue(closure) is System.Data.Linq.DataContext)
                                                     {
-                                                        dContext = (System.Data.Linq.DataContext)field.GetValue(oCTS);
+                                                        dataContext = (System.Data.Linq.DataContext)field.GetValue(closure);
                                                     }
-                                                    if (filter == null && field.GetValue(oCTS) is IDatabaseFilter)
+                                                    if (filter == null && field.GetValue(closure) is IDatabaseFilter)
                                                     {
-                                                        filter = (IDatabaseFilter)field.GetValue(oCTS);
+                                                        filter = (IDatabaseFilter)field.GetValue(closure);
                                                     }
                                                 }
                                             }
-                                            if (filter != null && dContext != null)
+                                            if (filter != null && dataContext != null)
                                             {
                                                 break;
                                             }
@@ -186,7 +185,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                                 // Without a DataContext the table cannot be resolved, so the
                                 // rewrite stops here. A missing filter is allowed, and
                                 // FilterCulture then returns the table unfiltered.
-                                if (dContext == null)
+                                if (dataContext == null)
                                 {
                                     throw new Exception("Context non trouver");
                                 }
@@ -194,29 +193,29 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                                 // access whose name matches a DataContext property. That property
                                 // yields the Table<X>, and X is used to close the generic
                                 // FilterCulture.
-                                EditableExpression test = ((EditableMethodCallExpression)q).Arguments[0];
-                                MemberInfo Membre = ((EditableMemberExpression)test).Member;
-                                PropertyInfo prop = dContext.GetType().GetProperty(Membre.Name);
-                                object ra = prop.GetValue(dContext, null);
-                                Type at = ra.GetType();
-                                Type firstGenericArgument = at.GetGenericArguments()[0];
-                                MethodInfo MI = MethodInfoHelper.GetGenericMethod(typeof(LinqFilterExtension), "FilterCulture", new Type[] { firstGenericArgument }, new Type[] { typeof(System.Data.Linq.Table<>), typeof(IDatabaseFilter) }, typeof(IQueryable<>));
+                                EditableExpression tableArgument = ((EditableMethodCallExpression)filterCultureCall).Arguments[0];
+                                MemberInfo tableMember = ((EditableMemberExpression)tableArgument).Member;
+                                PropertyInfo prop = dataContext.GetType().GetProperty(tableMember.Name);
+                                object table = prop.GetValue(dataContext, null);
+                                Type tableType = table.GetType();
+                                Type firstGenericArgument = tableType.GetGenericArguments()[0];
+                                MethodInfo filterCultureMethod = MethodInfoHelper.GetGenericMethod(typeof(LinqFilterExtension), "FilterCulture", new Type[] { firstGenericArgument }, new Type[] { typeof(System.Data.Linq.Table<>), typeof(IDatabaseFilter) }, typeof(IQueryable<>));
                                 // Runs FilterCulture for real, then splices the Expression of the
                                 // resulting query back into the tree at the same argument
                                 // position.
-                                var resultat = MI.Invoke(null, new object[] { ra, filter });
-                                Expression Exp = ((IQueryable)resultat).Expression;
-                                Call.Arguments[filterCultureIndex] = EditableExpression.CreateEditableExpression(Exp);
-                                ex = Call;
+                                var filteredQuery = filterCultureMethod.Invoke(null, new object[] { table, filter });
+                                Expression filteredExpression = ((IQueryable)filteredQuery).Expression;
+                                call.Arguments[filterCultureIndex] = EditableExpression.CreateEditableExpression(filteredExpression);
+                                ex = call;
                             }
                         }
                         else
                         {
                             // Arguments are only visited when no FilterCulture was found. After a
                             // replacement, the other arguments are left as they are.
-                            for (int i = 0; i < Call.Arguments.Count; i++)
+                            for (int i = 0; i < call.Arguments.Count; i++)
                             {
-                                Call.Arguments[i] = Visit(Call.Arguments[i]);
+                                call.Arguments[i] = Visit(call.Arguments[i]);
                             }
                         }
                         break;
@@ -233,8 +232,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
                 case ExpressionType.Lambda:
                     {
                         EditableLambdaExpression lEx = ex as EditableLambdaExpression;
-                        var body = lEx.Body;
-                        lEx.Body = Visit(body);
+                        lEx.Body = Visit(lEx.Body);
                         ex = lEx;
                         break;
                     }
@@ -263,8 +261,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             if (ex is EditableUnaryExpression)
             {
                 EditableUnaryExpression uEx = ex as EditableUnaryExpression;
-                var bx = uEx.Operand;
-                uEx.Operand = Visit(bx);
+                uEx.Operand = Visit(uEx.Operand);
                 ex = uEx;
             }
             return ex;
@@ -279,8 +276,8 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             EditableExpression newExpression = EditableExpression.CreateEditableExpression(oEx.Expression);
             EditableExpression updatedQuery = Visit(newExpression);
             Expression newQuery = updatedQuery.ToExpression();
-            List<T> Resultat = new List<T>((IEnumerable<T>)oEx.Provider.Execute(newQuery));
-            return Resultat.ToArray();
+            List<T> results = new List<T>((IEnumerable<T>)oEx.Provider.Execute(newQuery));
+            return results.ToArray();
         }
 
         /// <summary>
@@ -372,74 +369,74 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             var tuple = new { CultureIDValue = "" };
 
             var xParameter = Expression.Parameter(tuple.GetType(), "x");
-            var idsParameter = Expression.Parameter(typeof(T), "pl2");
-            var pltmt = Expression.Parameter(typeof(T), "pl");
-            var pltmt2 = Expression.Parameter(typeof(T), "pl2");
+            var siblingParameter = Expression.Parameter(typeof(T), "pl2");
+            var rowParameter = Expression.Parameter(typeof(T), "pl");
+            var siblingWhereParameter = Expression.Parameter(typeof(T), "pl2");
 
-            var testNullId = Expression.Constant("", typeof(string)); // ''
-            var idcst = Expression.Constant(CultureDef, typeof(string));
+            var emptyString = Expression.Constant("", typeof(string)); // ''
+            var cultureDefConstant = Expression.Constant(CultureDef, typeof(string));
 
             // Matches the rows sharing the primary key values of the current content.
-            var leftContentTest = Expression.Equal(Expression.PropertyOrField(pltmt2, culturedPKName), Expression.PropertyOrField(pltmt, culturedPKName));
+            var leftContentTest = Expression.Equal(Expression.PropertyOrField(siblingWhereParameter, culturedPKName), Expression.PropertyOrField(rowParameter, culturedPKName));
             if (additionnalCulturedPKName != null)
             {
                 for (int i = 0; i < additionnalCulturedPKName.Length; i++)
                 {
-                    leftContentTest = Expression.AndAlso(leftContentTest, Expression.Equal(Expression.PropertyOrField(pltmt2, additionnalCulturedPKName[i]), Expression.PropertyOrField(pltmt, additionnalCulturedPKName[i])));
+                    leftContentTest = Expression.AndAlso(leftContentTest, Expression.Equal(Expression.PropertyOrField(siblingWhereParameter, additionnalCulturedPKName[i]), Expression.PropertyOrField(rowParameter, additionnalCulturedPKName[i])));
 
                 }
             }
 
-            var rightMethodInfo = typeof(string).GetMethod("Replace", new[] { typeof(string), typeof(string) });
-            var posFrom = Expression.PropertyOrField(xParameter, "CultureIDValue");
-            var lambda = Expression.Lambda(posFrom, xParameter);
-            var quote = Expression.Quote(lambda);
+            var replaceMethod = typeof(string).GetMethod("Replace", new[] { typeof(string), typeof(string) });
+            var cultureIDValueMember = Expression.PropertyOrField(xParameter, "CultureIDValue");
+            var orderKeyLambda = Expression.Lambda(cultureIDValueMember, xParameter);
+            var orderKeyQuote = Expression.Quote(orderKeyLambda);
 
             var filterCultureIDConstant = Expression.Constant(string.IsNullOrEmpty(filter.CultureID) ? CultureDef : filter.CultureID, typeof(string));
-            var testPK = Expression.Constant(cultureNeutralCulturedPK, typeof(string));
+            var otherCultureConstant = Expression.Constant(cultureNeutralCulturedPK, typeof(string));
 
             // pl2.CultureID <> filter.CultureID
-            var pNotEqualTestFilterTestId = Expression.NotEqual(Expression.PropertyOrField(idsParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string)));
+            var notFilterCultureTest = Expression.NotEqual(Expression.PropertyOrField(siblingParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string)));
 
 
             #region leftside
             // Baseline choice for a sibling pl2. A sibling in the requested culture yields the
             // requested culture (or CultureDef when the filter culture is empty); any other
             // sibling yields "0".
-            var otherId8TestRecorp = Expression.Condition(pNotEqualTestFilterTestId, testPK, filterCultureIDConstant);
+            var baselineCondition = Expression.Condition(notFilterCultureTest, otherCultureConstant, filterCultureIDConstant);
             #endregion leftside
 
             var invalidCultureConstant = Expression.Constant("ZZZInv");
 
             // filter.CultureID = cultureTest.CultureID
-            var equalTestFilterId = Expression.Equal(Expression.PropertyOrField(idsParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string)));
+            var filterCultureTest = Expression.Equal(Expression.PropertyOrField(siblingParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string)));
 
             // (pl2.Status & 4) = 4 AND pl2.CultureID = filter.CultureID
-            var otherId9 = Expression.Constant(StatusDefault, typeof(int));
-            var otherId172 = Expression.Constant(StatusDefault, typeof(int));
-            var idC12 = Expression.PropertyOrField(idsParameter, StatusToken);
-            var statusDefaultMask = Expression.And(idC12, otherId172);
-            var otherId12 = Expression.Equal(statusDefaultMask, otherId9);
-            var otherId14or = Expression.AndAlso(otherId12, equalTestFilterId);
+            var statusDefaultConstant = Expression.Constant(StatusDefault, typeof(int));
+            var statusDefaultMaskConstant = Expression.Constant(StatusDefault, typeof(int));
+            var siblingStatus = Expression.PropertyOrField(siblingParameter, StatusToken);
+            var statusDefaultMask = Expression.And(siblingStatus, statusDefaultMaskConstant);
+            var siblingStatusDefaultTest = Expression.Equal(statusDefaultMask, statusDefaultConstant);
+            var siblingDefaultInFilterCultureTest = Expression.AndAlso(siblingStatusDefaultTest, filterCultureTest);
 
-            var otherId15 = Expression.Constant(StatusDefault, typeof(int));
-            var otherId16 = Expression.Constant(StatusDefault, typeof(int));
+            var filterStatusDefaultConstant = Expression.Constant(StatusDefault, typeof(int));
+            var filterStatusDefaultMask = Expression.Constant(StatusDefault, typeof(int));
 
 
             // Constant test: true only when the filter's Status lacks the StatusDefault bit. If it
             // is true, and pl2 has StatusDefault set and is in the requested culture, the value
             // becomes the invalid-culture constant.
-            var id17 = Expression.Constant((int)filter.Status);
-            var id18 = Expression.And(id17, otherId16);
-            var otherId19 = Expression.NotEqual(id18, otherId15);
-            var otherId20 = Expression.AndAlso(otherId19, otherId14or);
+            var filterStatus = Expression.Constant((int)filter.Status);
+            var filterStatusDefaultBits = Expression.And(filterStatus, filterStatusDefaultMask);
+            var filterLacksStatusDefaultTest = Expression.NotEqual(filterStatusDefaultBits, filterStatusDefaultConstant);
+            var invalidTest = Expression.AndAlso(filterLacksStatusDefaultTest, siblingDefaultInFilterCultureTest);
 
             // pl2.CultureID = filter.CultureID OR pl2.CultureID = ''
-            var cultureProperty = Expression.PropertyOrField(idsParameter, CultureToken);
+            var cultureProperty = Expression.PropertyOrField(siblingParameter, CultureToken);
             var emptyCultureConstant = Expression.Constant("", typeof(string));
-            var emptyCultureTest = Expression.Equal(Expression.PropertyOrField(idsParameter, CultureToken), emptyCultureConstant);
+            var emptyCultureTest = Expression.Equal(Expression.PropertyOrField(siblingParameter, CultureToken), emptyCultureConstant);
             var filterCultureConstant = Expression.Constant(filter.CultureID, typeof(string));
-            var sameCultureTest = Expression.Equal(Expression.PropertyOrField(idsParameter, CultureToken), filterCultureConstant);
+            var sameCultureTest = Expression.Equal(Expression.PropertyOrField(siblingParameter, CultureToken), filterCultureConstant);
             var cultureOrEmptyTest = Expression.OrElse(sameCultureTest, emptyCultureTest);
 
             // override AND (filter.Status & 8) = 8 AND (culture matches or is empty)
@@ -453,67 +450,66 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             // CultureDef.
             var overrideTest = Expression.AndAlso(Expression.AndAlso(overrideConstant, filterStatusDeletedTest), cultureOrEmptyTest);
 
-            var spaceReplacedCulture = Expression.Call(cultureProperty, rightMethodInfo, Expression.Constant(" ", typeof(string)), idcst);
-            var overrideCondition = Expression.Condition(overrideTest, spaceReplacedCulture, otherId8TestRecorp);
-            var invalidCondition = Expression.Condition(otherId20, invalidCultureConstant, overrideCondition);
+            var spaceReplacedCulture = Expression.Call(cultureProperty, replaceMethod, Expression.Constant(" ", typeof(string)), cultureDefConstant);
+            var overrideCondition = Expression.Condition(overrideTest, spaceReplacedCulture, baselineCondition);
+            var invalidCondition = Expression.Condition(invalidTest, invalidCultureConstant, overrideCondition);
 
             // NOT override AND (pl2.Status & 8) = 8 AND pl2.CultureID = filter.CultureID
-            var contentStatusDeletedTest = Expression.Equal(Expression.And(Expression.PropertyOrField(idsParameter, StatusToken), Expression.Constant(StatusDeleted, typeof(int))), Expression.Constant(StatusDeleted, typeof(int)));
+            var contentStatusDeletedTest = Expression.Equal(Expression.And(Expression.PropertyOrField(siblingParameter, StatusToken), Expression.Constant(StatusDeleted, typeof(int))), Expression.Constant(StatusDeleted, typeof(int)));
             var noOverrideTest = Expression.Not(Expression.Constant(filter.NonExistantLocalInvariantOverride, typeof(bool)));
-            var defaultCultureTest = Expression.AndAlso(Expression.AndAlso(noOverrideTest, contentStatusDeletedTest), Expression.Equal(Expression.PropertyOrField(idsParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string))));
+            var defaultCultureTest = Expression.AndAlso(Expression.AndAlso(noOverrideTest, contentStatusDeletedTest), Expression.Equal(Expression.PropertyOrField(siblingParameter, CultureToken), Expression.Constant(filter.CultureID, typeof(string))));
             // The checks run in nesting order, outermost first. First comes no override, with pl2
             // having StatusDeleted and being in the requested culture, which gives CultureDef.
             // Next comes the invalid case, then the override case, then the baseline.
             var cultureSelection = Expression.Condition(defaultCultureTest, Expression.Constant(CultureDef, typeof(string)), invalidCondition);
 
             //Return a generate type
-            Type firstGenericArgument = tuple.GetType();
-            var ctor2 = firstGenericArgument.GetConstructor(new[] { typeof(string) });
+            Type tupleType = tuple.GetType();
+            var tupleConstructor = tupleType.GetConstructor(new[] { typeof(string) });
 
             var ctorArguments = new List<Expression>();
             ctorArguments.Add(cultureSelection);
 
             // The projection goes into an anonymous type with one string member, so the ordering
             // and FirstOrDefault are typed on that member.
-            var idnew = Expression.New(ctor2, ctorArguments, new[] { tuple.GetType().GetProperty("CultureIDValue") });
-            var lambda2 = Expression.Lambda(idnew, idsParameter);
-            var quote2 = Expression.Quote(lambda2);
+            var newTuple = Expression.New(tupleConstructor, ctorArguments, new[] { tupleType.GetProperty("CultureIDValue") });
+            var selectLambda = Expression.Lambda(newTuple, siblingParameter);
+            var selectQuote = Expression.Quote(selectLambda);
 
             // Where test
-            var test13 = (BinaryExpression)leftContentTest;
-            var lambda13 = Expression.Lambda(test13, pltmt2);
-            var quote13 = Expression.Quote(lambda13);
+            var whereLambda = Expression.Lambda(leftContentTest, siblingWhereParameter);
+            var whereQuote = Expression.Quote(whereLambda);
 
             // Only used to obtain the closed Queryable.Where MethodInfo for T. The lambda is never
             // run.
-            var leftexpr = MethodInfoHelper.GetMethodInfo<IQueryable<T>>(() => t.Where(x => true));
+            var whereMethod = MethodInfoHelper.GetMethodInfo<IQueryable<T>>(() => t.Where(x => true));
 
             // The table is embedded as a constant, so the subquery is translated against the same
             // table as the outer query.
-            var call0 = Expression.Constant(t, t.GetType());
-            var predicate = Expression.Call(null, leftexpr, call0, quote13); // .Where(pl2 => same keys as pl)
+            var tableConstant = Expression.Constant(t, t.GetType());
+            var predicate = Expression.Call(null, whereMethod, tableConstant, whereQuote); // .Where(pl2 => same keys as pl)
 
-            var CPsearchPredicate = Expression.Call(null, MethodInfoHelper.GetGenericMethod(typeof(Queryable), "Select", new[] { typeof(T), tuple.GetType() }, new[] { typeof(IQueryable<>), typeof(Expression<>) }, typeof(IQueryable<>)), predicate, quote2);
+            var siblingCultures = Expression.Call(null, MethodInfoHelper.GetGenericMethod(typeof(Queryable), "Select", new[] { typeof(T), tupleType }, new[] { typeof(IQueryable<>), typeof(Expression<>) }, typeof(IQueryable<>)), predicate, selectQuote);
 
-            var CPsearchPredicateOrdered = Expression.Call(null, MethodInfoHelper.GetGenericMethod(typeof(Queryable), "OrderByDescending", new[] { tuple.GetType(), typeof(string) }, new[] { typeof(IQueryable<>), typeof(Expression<>) }, typeof(IOrderedQueryable<>)), CPsearchPredicate, quote);
+            var orderedSiblingCultures = Expression.Call(null, MethodInfoHelper.GetGenericMethod(typeof(Queryable), "OrderByDescending", new[] { tupleType, typeof(string) }, new[] { typeof(IQueryable<>), typeof(Expression<>) }, typeof(IOrderedQueryable<>)), siblingCultures, orderKeyQuote);
 
-            MethodInfo selectFirstRulesForCp = MethodInfoHelper.GetGenericMethod(typeof(Queryable), "FirstOrDefault", new[] { tuple.GetType() }, new[] { typeof(IQueryable<>) }, null);
+            MethodInfo firstOrDefaultMethod = MethodInfoHelper.GetGenericMethod(typeof(Queryable), "FirstOrDefault", new[] { tupleType }, new[] { typeof(IQueryable<>) }, null);
             //returns the first match
-            var firstCP = Expression.Call(null, selectFirstRulesForCp, CPsearchPredicateOrdered);
+            var winner = Expression.Call(null, firstOrDefaultMethod, orderedSiblingCultures);
 
             //Test to know if the query match what was expected.
-            var postframe = Expression.PropertyOrField(firstCP, "CultureIDValue");
+            var winnerCulture = Expression.PropertyOrField(winner, "CultureIDValue");
             // A winner made of CultureDef alone maps onto rows stored with an empty or blank culture.
             // For example, a winner "1" or "11111" (blanks replaced above) becomes "" and matches a
             // row whose CultureID is "" or "     "; any other winner, such as es-419, is kept whole.
-            var replacedString = Expression.Condition(Expression.Equal(Expression.Call(postframe, rightMethodInfo, new[] { idcst, testNullId }), testNullId), testNullId, postframe);
+            var replacedString = Expression.Condition(Expression.Equal(Expression.Call(winnerCulture, replaceMethod, new[] { cultureDefConstant, emptyString }), emptyString), emptyString, winnerCulture);
 
-            var body2 = Expression.Equal(Expression.PropertyOrField(pltmt, CultureToken), replacedString);
+            var cultureMatchTest = Expression.Equal(Expression.PropertyOrField(rowParameter, CultureToken), replacedString);
 
-            var lambda3 = Expression.Lambda<Func<T, bool>>(body2, pltmt);
+            var cultureFilterLambda = Expression.Lambda<Func<T, bool>>(cultureMatchTest, rowParameter);
 
             // on retourne la query
-            return t.Where(lambda3).Filter(filter);
+            return t.Where(cultureFilterLambda).Filter(filter);
         }
 
         private static Expression AppendActivationValidator<T>(IDatabaseFilter filter, Expression whereClause, ParameterExpression q)
@@ -600,9 +596,8 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
 
             // Culture-selection flags are not row status bits, so they are masked out. If nothing
             // remains, no status test is added.
-            const StatusType exculeSeFromValidation = StatusType.UseDefaultCulture | StatusType.InvaliteCulturedObject;
-            StatusType localInvariant = filter.Status.Value;
-            StatusType filterStatus = localInvariant & ~exculeSeFromValidation;
+            const StatusType excludedFromValidation = StatusType.UseDefaultCulture | StatusType.InvaliteCulturedObject;
+            StatusType filterStatus = filter.Status.Value & ~excludedFromValidation;
             if (filterStatus == StatusType.None) return whereClause;
 
             var filterStatusExpr = Expression.Constant((int)filterStatus);
