@@ -75,19 +75,19 @@ namespace Quasaren.Core.Collections
             string[] properties = this._propertyName.Split(',');
             foreach (string prop in properties)
             {
-                string str = prop.Trim();
+                string name = prop.Trim();
                 // Blank entries, such as the middle one in "Name,,Age", are skipped.
-                if (str.Length > 0)
+                if (name.Length > 0)
                 {
                     Comparer comparer = new Comparer(this.Culture);
                     // Lookup ignores case and is resolved separately for x and y, so each named
                     // property must exist on both objects.
-                    PropertyDescriptor descriptor = TypeDescriptor.GetProperties(x, true).Find(str, true);
-                    PropertyDescriptor descriptor2 = TypeDescriptor.GetProperties(y, true).Find(str, true);
-                    int num = (this.Direction == CompareDirection.Ascending) ? comparer.Compare(descriptor.GetValue(x), descriptor2.GetValue(y)) : (comparer.Compare(descriptor.GetValue(x), descriptor2.GetValue(y)) * -1);
-                    if (num != 0)
+                    PropertyDescriptor xDescriptor = TypeDescriptor.GetProperties(x, true).Find(name, true);
+                    PropertyDescriptor yDescriptor = TypeDescriptor.GetProperties(y, true).Find(name, true);
+                    int result = (this.Direction == CompareDirection.Ascending) ? comparer.Compare(xDescriptor.GetValue(x), yDescriptor.GetValue(y)) : (comparer.Compare(xDescriptor.GetValue(x), yDescriptor.GetValue(y)) * -1);
+                    if (result != 0)
                     {
-                        return num;
+                        return result;
                     }
                 }
             }

@@ -12,8 +12,8 @@ namespace Quasaren.Core.Business.Models.Args
     {
         #region Member
         
-        private Action<tObject> mn;
-        private bool mo;
+        private Action<tObject> _visitItem;
+        private bool _useDoubleThreadedMethod;
 
         #endregion
 
@@ -46,14 +46,14 @@ namespace Quasaren.Core.Business.Models.Args
             // Synchronized locks on this instance, so concurrent subscribe and unsubscribe calls
             // do not lose handlers.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { mn += value; }
+            add { _visitItem += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { mn -= value; }
+            remove { _visitItem -= value; }
         }
         /// <summary>
         /// gibt an ob mehtode in einem Thread ausgeführt wird
         /// </summary>
-        public bool UseDoubleThreadedMethod { get => mo; set => mo = value; }
+        public bool UseDoubleThreadedMethod { get => _useDoubleThreadedMethod; set => _useDoubleThreadedMethod = value; }
         #endregion
 
         #region implementation
@@ -65,7 +65,7 @@ namespace Quasaren.Core.Business.Models.Args
         {
             // With no handler subscribed, visiting an item does nothing. The handler is read once,
             // so an unsubscribe between the check and the call can't leave it null.
-            Action<tObject> visitItem = this.mn;
+            Action<tObject> visitItem = this._visitItem;
             if (visitItem != null)
             {
                 visitItem(item);

@@ -11,14 +11,14 @@ namespace Quasaren.Core.Business.Models.Args
         /// <summary>
         /// Holds any object, including null; receivers must cast it to the type they expect.
         /// </summary>
-        private object mm;
+        private object _object;
         #endregion
 
         #region Properties
         /// <summary>
         /// Objekt, welches an einen Client-Mehode übergeben wird
         /// </summary>
-        public object Object { get => mm; set => mm = value; }
+        public object Object { get => _object; set => _object = value; }
         #endregion
 
     }

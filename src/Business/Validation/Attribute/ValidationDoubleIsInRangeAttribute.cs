@@ -12,8 +12,8 @@ namespace Quasaren.Core.Business.Validation.Attribute
     public class ValidationDoubleIsInRangeAttribute : ValidationBaseAttribute
     {
         #region Member
-        private double mj;
-        private double mk;
+        private double _min;
+        private double _max;
         #endregion
 
         #region construction
@@ -45,11 +45,11 @@ namespace Quasaren.Core.Business.Validation.Attribute
         /// <summary>
         /// Untergrenze des erlaubten Bereich (inklusiv)
         /// </summary>
-        public double Min { get => mj; set => mj = value; }
+        public double Min { get => _min; set => _min = value; }
         /// <summary>
         /// Obergrenze des erlaubten Bereich (inklusiv)
         /// </summary>
-        public double Max { get => mk; set => mk = value; }
+        public double Max { get => _max; set => _max = value; }
         #endregion
 
         #region implementation

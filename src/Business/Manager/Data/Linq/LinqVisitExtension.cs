@@ -121,10 +121,10 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
         private class VisitorConsumer<tObject>
         {
             #region member
-            private tObject mp;
-            private Action<tObject> mq;
-            private AutoResetEvent mr;
-            private AutoResetEvent ms;
+            private tObject _item;
+            private Action<tObject> _visitorAction;
+            private AutoResetEvent _signalVisitorIdle;
+            private AutoResetEvent _signalWorkerThread;
 
             #region support variables
             private bool _finished = false;
@@ -135,7 +135,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             /// <summary>
             /// Created on the first StartAsync and reused for every later item.
             /// </summary>
-            private Thread _th = null;
+            private Thread _thread = null;
             #endregion
 
             #endregion
@@ -144,19 +144,19 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             /// <summary>
             /// aktuelles bearbeitende instanz vom generischen typ
             /// </summary>
-            public tObject Item { get => mp; set => mp = value; }
+            public tObject Item { get => _item; set => _item = value; }
             /// <summary>
             /// die auszuführende aktion vom generischen typ
             /// </summary>
-            public Action<tObject> VisitorAction { get => mq; set => mq = value; }
+            public Action<tObject> VisitorAction { get => _visitorAction; set => _visitorAction = value; }
             /// <summary>
             /// signalisiert ob die visitor aktion bearbeitung abgeschlossen ist
             /// </summary>
-            public AutoResetEvent SignalVisitorIdle { get => mr; set => mr = value; }
+            public AutoResetEvent SignalVisitorIdle { get => _signalVisitorIdle; set => _signalVisitorIdle = value; }
             /// <summary>
             /// signalisiert der konsumierende thread dem absorbierenden thread das gestartet zu werden
             /// </summary>
-            public AutoResetEvent SignalWorkerThread { get => ms; set => ms = value; }
+            public AutoResetEvent SignalWorkerThread { get => _signalWorkerThread; set => _signalWorkerThread = value; }
             /// <summary>
             /// signalisiert beiden threads wenn die bearbeitung der aufgabe fertig gestellt wurde
             /// </summary>
@@ -193,13 +193,13 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
             /// </summary>
             public void StartAsync()
             {
-                if (_th == null)
+                if (_thread == null)
                 {
                     // Starts signaled so the new thread visits the first item without a separate
                     // Set.
                     SignalWorkerThread = new AutoResetEvent(true);
-                    _th = new Thread(Async);
-                    _th.Start();
+                    _thread = new Thread(Async);
+                    _thread.Start();
                 }
                 else
                 {

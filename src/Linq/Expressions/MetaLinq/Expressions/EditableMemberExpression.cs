@@ -88,11 +88,11 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Expressions
         /// </summary>
         public override Expression ToExpression()
         {
-            Expression ToReturn = null;
+            Expression target = null;
             if (Expression != null)
-                ToReturn = System.Linq.Expressions.Expression.Convert(Expression.ToExpression(), Member.DeclaringType);
+                target = System.Linq.Expressions.Expression.Convert(Expression.ToExpression(), Member.DeclaringType);
 
-            return System.Linq.Expressions.Expression.MakeMemberAccess(ToReturn, Member);
+            return System.Linq.Expressions.Expression.MakeMemberAccess(target, Member);
         }
     }
 }
