@@ -549,9 +549,9 @@ namespace Quasaren.Core.Business.Validation.Asserter
             if (this.ListAssertion == Assertion.NotNull && inVariable == null)
                 return this.CreateValidationStatus(Quasaren.Core.Resources.ValidationMessages.CannotBeANullEnumeration, this.Variable.GetPropertyName(), this.Variable.GetLocalizedPropertyName());
 
-            ValidationStatus vl = new ValidationStatus();
+            ValidationStatus status = new ValidationStatus();
             if (inVariable == null)
-                return vl;
+                return status;
             // Failures from every item are added to one status, so a list of three invalid items
             // reports each one.
             foreach (var item in inVariable)
@@ -562,17 +562,17 @@ namespace Quasaren.Core.Business.Validation.Asserter
                 {
                     // NullItemMessage overrides the default text, and the base Message in turn
                     // overrides both inside CreateValidationStatus.
-                    vl.AppendValidation(this.CreateValidationStatus(this.GetMessage(Quasaren.Core.Resources.ValidationMessages.ThereIsANullItemInTheEnumeration, this.NullItemMessage), this.Variable.GetPropertyName(), this.Variable.GetLocalizedPropertyName()));
+                    status.AppendValidation(this.CreateValidationStatus(this.GetMessage(Quasaren.Core.Resources.ValidationMessages.ThereIsANullItemInTheEnumeration, this.NullItemMessage), this.Variable.GetPropertyName(), this.Variable.GetLocalizedPropertyName()));
                 }
                 else
                 {
                     foreach (var subRule in this.SubRules)
                     {
-                        vl.AppendValidation(subRule.Validate(item));
+                        status.AppendValidation(subRule.Validate(item));
                     }
                 }
             }
-            return vl;
+            return status;
         }
     }
 }

@@ -40,12 +40,12 @@ namespace Quasaren.Core.Business.Validation.Asserter
             if (this.Assertion == Assertion.NotNull && value == null)
                 return this.CreateValidationStatus(Quasaren.Core.Resources.ValidationMessages.CannotBeNull, this.Variable.GetPropertyName(), this.Variable.GetLocalizedPropertyName());
 
-            ValidationStatus vl = new ValidationStatus();
+            ValidationStatus status = new ValidationStatus();
             foreach (var subRule in this.SubRules)
             {
-                vl.AppendValidation(subRule.Validate(value));
+                status.AppendValidation(subRule.Validate(value));
             }
-            return vl;
+            return status;
         }
     }
 }
