@@ -29,8 +29,8 @@ namespace Quasaren.Core.Helper
         {
             // An empty or whitespace culture ID selects the invariant culture; a null ID throws on
             // Trim.
-            CultureInfo cult = string.IsNullOrEmpty(cultureID.Trim()) ? CultureInfo.InvariantCulture : new CultureInfo(cultureID);
-            return resource.GetString(valueName, cult);
+            CultureInfo culture = string.IsNullOrEmpty(cultureID.Trim()) ? CultureInfo.InvariantCulture : new CultureInfo(cultureID);
+            return resource.GetString(valueName, culture);
         }
 
         public static string LocalizeEnumValue<T>(T value, ResourceManager resource)

@@ -91,8 +91,8 @@ namespace Quasaren.Core.Net
 
 		public static void GetList(List<KeyValuePair<string, string>> urlsToGet, OnFinished finished, OnErrorHandler onError, OnProgressChangedHandler onProgressChanged, ICredentials credentials, bool shouldCallAsync)
 		{
-			MultiUrlWebClient mm = new MultiUrlWebClient(urlsToGet, finished, onError, onProgressChanged, credentials, shouldCallAsync);
-			mm.Start();
+			MultiUrlWebClient client = new MultiUrlWebClient(urlsToGet, finished, onError, onProgressChanged, credentials, shouldCallAsync);
+			client.Start();
 		}
 
 		private void Start()

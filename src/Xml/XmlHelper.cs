@@ -110,11 +110,11 @@ namespace Quasaren.Core.Xml
             if (ns == null || ns.Count <= 0) return;
 
             sb.Append(@"xmlns=""" + Guid.NewGuid().ToString("N") + @""" ");
-            foreach (var ns_str in ns)
+            foreach (var prefix in ns)
             {
-                string uid = Guid.NewGuid().ToString("N");
-                sb.Append(@"xmlns:" + ns_str + @"=""" + uid + @""" ");
-                nsmgr.AddNamespace(ns_str, uid);
+                string uri = Guid.NewGuid().ToString("N");
+                sb.Append(@"xmlns:" + prefix + @"=""" + uri + @""" ");
+                nsmgr.AddNamespace(prefix, uri);
             }
         }
 
@@ -123,13 +123,11 @@ namespace Quasaren.Core.Xml
         /// </summary>
         public static String GetInnerXmlWithoutXmlNamespace(XmlNode node)
         {
-            string tmp = node.InnerXml;
-            int start = tmp.IndexOf('>') + 1;
-            int end = tmp.LastIndexOf('<');
+            string innerXml = node.InnerXml;
+            int start = innerXml.IndexOf('>') + 1;
+            int end = innerXml.LastIndexOf('<');
             int length = end - start;
-            string converted = tmp.Substring(start, length);
-
-            return converted;
+            return innerXml.Substring(start, length);
         }
 
         /// <summary>
@@ -207,28 +205,26 @@ namespace Quasaren.Core.Xml
         /// </summary>
         public static String GetCleanElementName(String elementName)
         {
-            var res = StringHelper.RemoveDiacritics(elementName);
+            var withoutDiacritics = StringHelper.RemoveDiacritics(elementName);
 
-            var ret = new StringBuilder();
-            foreach (var c in res)
+            var cleanName = new StringBuilder();
+            foreach (var c in withoutDiacritics)
             {
                 //Remplacer les caractères suivants par _
                 if (_invalidAttributeChars.Contains(c) || !XmlConvert.IsNCNameChar(c))
                 {
-                    ret.Append('_');
+                    cleanName.Append('_');
                     continue;
                 }
 
-                ret.Append(c);
+                cleanName.Append(c);
             }
 
             // A name can't start with a digit, a hyphen or a period.
-            if (ret.Length > 0 && !XmlConvert.IsStartNCNameChar(ret[0]))
-                ret.Insert(0, '_');
+            if (cleanName.Length > 0 && !XmlConvert.IsStartNCNameChar(cleanName[0]))
+                cleanName.Insert(0, '_');
 
-            res = ret.ToString();
-
-            return res;
+            return cleanName.ToString();
         }
 
         /// <summary>

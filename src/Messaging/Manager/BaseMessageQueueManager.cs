@@ -118,26 +118,26 @@ namespace Quasaren.Core.Messaging.Manager
         /// </summary>
         public virtual List<tMessageEntity> GetAllMessage(ReceiveMessageArgs args)
         {
-            var ret = new List<tMessageEntity>();
+            var messages = new List<tMessageEntity>();
 
             foreach (Message msg in  _queueManager.GetAllMessages())
             {
-                ret.Add(ConvertMessageToMessageEntity(msg));
+                messages.Add(ConvertMessageToMessageEntity(msg));
             }
 
-            return ret;
+            return messages;
         }
 
 
         private tMessageEntity ConvertMessageToMessageEntity(Message msg)
         {
-            var ret = (tMessageEntity)Activator.CreateInstance(typeof(tMessageEntity));
+            var entity = (tMessageEntity)Activator.CreateInstance(typeof(tMessageEntity));
 
-            msg.Formatter = ret.MessageFormatter;
-            ret.Body = msg.Body;
-            ret.Title = msg.Label;
+            msg.Formatter = entity.MessageFormatter;
+            entity.Body = msg.Body;
+            entity.Title = msg.Label;
 
-            return ret;
+            return entity;
         }
 
         /// <summary>

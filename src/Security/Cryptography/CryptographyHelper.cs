@@ -94,11 +94,11 @@ namespace Quasaren.Core.Security.Cryptography
 
         public static string GenerateUserName(int length)
         {
-            string alphaCaps = "abcdefghijklmnopqrstuvwxyz";
+            string letters = "abcdefghijklmnopqrstuvwxyz";
             string numerics = "1234567890";
 
-            string[] guid = { alphaCaps, numerics, alphaCaps.ToUpper() };
-            string id = string.Empty;
+            string[] groups = { letters, numerics, letters.ToUpper() };
+            string result = string.Empty;
             // The shared Random isn't thread-safe, so callers take it in turn.
             lock (_rnd)
             {
@@ -106,12 +106,12 @@ namespace Quasaren.Core.Security.Cryptography
                 {
                     // Each character first picks one of three groups with equal weight, so a digit has
                     // a one-in-three chance regardless of group sizes.
-                    int r = _rnd.Next(3);
-                    int rl = guid[r].Length;
-                    id += guid[r][_rnd.Next(rl)];
+                    int group = _rnd.Next(3);
+                    int groupLength = groups[group].Length;
+                    result += groups[group][_rnd.Next(groupLength)];
                 }
             }
-            return id;
+            return result;
         }
 
 
@@ -120,21 +120,21 @@ namespace Quasaren.Core.Security.Cryptography
         public static string GeneratePassword(int length)
         {
 
-            string alphaCaps = "abcdefghijklmnopqrstuvwxyz";
+            string letters = "abcdefghijklmnopqrstuvwxyz";
             string numerics = "1234567890";
             string special = "!$?&@.:+-";
 
             // Special characters appear twice among the five groups, so each position is a special
             // character with probability 2/5.
-            string[] guid = { special, alphaCaps, numerics, alphaCaps.ToUpper(), special };
-            string id = string.Empty;
+            string[] groups = { special, letters, numerics, letters.ToUpper(), special };
+            string result = string.Empty;
             for (int i = 0; i < length; i++)
             {
-                int r = NextSecureRandom(5);
-                int rl = guid[r].Length;
-                id += guid[r][NextSecureRandom(rl)];
+                int group = NextSecureRandom(5);
+                int groupLength = groups[group].Length;
+                result += groups[group][NextSecureRandom(groupLength)];
             }
-            return id;
+            return result;
         }
 
 
@@ -150,12 +150,11 @@ namespace Quasaren.Core.Security.Cryptography
 
         private static byte[] ConcatenateByte(byte[] value1, byte[] value2)
         {
-            List<Byte> list1 = new List<byte>(value1);
-            List<Byte> list2 = new List<byte>(value2);
+            List<Byte> bytes = new List<byte>(value1);
 
-            list1.AddRange(list2);
+            bytes.AddRange(value2);
 
-            return list1.ToArray();
+            return bytes.ToArray();
         }
 
         /// <summary>
@@ -386,16 +385,16 @@ namespace Quasaren.Core.Security.Cryptography
         public static Byte[] HashValue(String value, Byte[] salt)
         {
             var data = Encoding.Unicode.GetBytes(value);
-            using (var myhmacsha512 = new HMACSHA512(salt))
-                return myhmacsha512.ComputeHash(data);
+            using (var hmac = new HMACSHA512(salt))
+                return hmac.ComputeHash(data);
 
         }
 
 
         private static Byte[] Hash(Byte[] value, Byte[] key)
         {
-            using (var myhmacsha512 = new HMACSHA512(key))
-                return myhmacsha512.ComputeHash(value);
+            using (var hmac = new HMACSHA512(key))
+                return hmac.ComputeHash(value);
         }
 
 
