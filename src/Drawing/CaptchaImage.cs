@@ -53,7 +53,7 @@ namespace Quasaren.Core.Drawing
 				{
 					int x = RandomHelper.Next( width );
 					int y = RandomHelper.Next( height );
-					float tention = 0.9f;
+					float tension = 0.9f;
 					int pointCount = RandomHelper.Next( minPoint , maxPoint );
 					List<Point> points = new List<Point>();
 					points.Add ( new Point ( x , y ) );
@@ -66,7 +66,7 @@ namespace Quasaren.Core.Drawing
 						x = tempPoint.X;
 						y = tempPoint.Y;
 					}
-					g.DrawCurve ( curvePen , points.ToArray () , tention );
+					g.DrawCurve ( curvePen , points.ToArray () , tension );
 					g.Flush ();
 				}
 			}
@@ -76,36 +76,36 @@ namespace Quasaren.Core.Drawing
 		{
 			// Text must be non-empty, or this divides by zero. For example, a width of 200 with 5
 			// characters gives 40-pixel slots, and leftover pixels on the right stay blank.
-			int chatacterSize = rec.Width / text.Length;
+			int characterSize = rec.Width / text.Length;
 			for ( int i = 0; i < text.Length; i++ )
 			{
 				// Each character gets its own path so it can be warped separately.
 				using ( GraphicsPath path = new GraphicsPath () )
 				{
-					Rectangle cur = new Rectangle ( chatacterSize * i , 0 , chatacterSize , rec.Height );
+					Rectangle characterRect = new Rectangle ( characterSize * i , 0 , characterSize , rec.Height );
 					string fontFamily = fontFamilies[RandomHelper.Next(0 , fontFamilies.Count )].FontFamily;
-					using ( Font bestFont = FindTheBestFontSize ( text[i].ToString () , fontFamily , FontStyle.Bold , cur , g ) )
+					using ( Font bestFont = FindTheBestFontSize ( text[i].ToString () , fontFamily , FontStyle.Bold , characterRect , g ) )
 					{
 						DrawRandomCharacterStyle ( text[i] ,
 							bestFont ,
 							1 ,
-							cur ,
+							characterRect ,
 							format ,
 							path );
 					}
 					// Only the first corner is randomized. The other three stay at the slot's
 					// corners.
 					PointF[] warpPoints = new PointF[]{
-					new PointF ( (float) RandomHelper.Next ( cur.X ) , (float) RandomHelper.Next ( cur.Y ) ) ,
-					new PointF ( cur.X + cur.Width , cur.Y ) , 
-					new PointF ( cur.X , cur.Y + cur.Height ),
-					new PointF ( cur.X + cur.Width ,cur.Y + cur.Height )
+					new PointF ( (float) RandomHelper.Next ( characterRect.X ) , (float) RandomHelper.Next ( characterRect.Y ) ) ,
+					new PointF ( characterRect.X + characterRect.Width , characterRect.Y ) , 
+					new PointF ( characterRect.X , characterRect.Y + characterRect.Height ),
+					new PointF ( characterRect.X + characterRect.Width ,characterRect.Y + characterRect.Height )
 					};
 						
 					using ( Matrix matrix = new Matrix () )
 					{
 						matrix.Translate ( 0f , 0f );
-						path.Warp ( warpPoints , cur , matrix , WarpMode.Perspective , 0 );
+						path.Warp ( warpPoints , characterRect , matrix , WarpMode.Perspective , 0 );
 					}
 					using ( HatchBrush brush = new HatchBrush ( HatchStyle.DiagonalCross , Color.Blue , Color.FromArgb ( 0 , 0 , 57 ) ) )
 					{
@@ -121,19 +121,19 @@ namespace Quasaren.Core.Drawing
 		/// </summary>
 		Font FindTheBestFontSize ( string text , string fontFamily , FontStyle style , Rectangle recToFont , Graphics g )
 		{
-			SizeF s;
-			float n= recToFont.Height + 1;
-			Font f = null;
+			SizeF size;
+			float emSize = recToFont.Height + 1;
+			Font font = null;
 			do
 			{
 				// A font too wide for the slot is released before the next, smaller one.
-				if ( f != null )
-					f.Dispose ();
-				n--;
-				f = new Font ( fontFamily , n , style );
-				s = g.MeasureString ( text , f );
-			} while ( s.Width > recToFont.Width );
-			return f;
+				if ( font != null )
+					font.Dispose ();
+				emSize--;
+				font = new Font ( fontFamily , emSize , style );
+				size = g.MeasureString ( text , font );
+			} while ( size.Width > recToFont.Width );
+			return font;
 		}
 
 		void DrawRandomCharacterStyle ( char c , Font font , int fontStyle , Rectangle rect , StringFormat format , GraphicsPath path )

@@ -17,11 +17,11 @@ namespace Quasaren.Core.Math
                 return defaultValue;
             }
 
-            Int64 ret;
+            Int64 result;
 
-            if (Int64.TryParse(s, out ret))
+            if (Int64.TryParse(s, out result))
             {
-                return ret;
+                return result;
             }
 
             return defaultValue;
@@ -36,11 +36,11 @@ namespace Quasaren.Core.Math
                 return defaultValue;
             }
 
-            int ret;
+            int result;
 
-            if (int.TryParse(s, out ret))
+            if (int.TryParse(s, out result))
             {
-                return ret;
+                return result;
             }
 
             return defaultValue;
@@ -59,11 +59,11 @@ namespace Quasaren.Core.Math
                 return defaultValue;
             }
 
-            Boolean ret;
+            Boolean result;
 
-            if (Boolean.TryParse(s, out ret))
+            if (Boolean.TryParse(s, out result))
             {
-                return ret;
+                return result;
             }
 
             return defaultValue;

@@ -29,14 +29,14 @@ namespace Quasaren.Core.Threading
       backupContext.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
       backupContext.CurrentHttpContext = HttpContext.Current;
 
-      var tempLogContext = TraceContextHelper.LogContexts;
+      var logContexts = TraceContextHelper.LogContexts;
 
       // Set the tracecontexts
-      if (tempLogContext != null)
+      if (logContexts != null)
       {
         // Cloned so later changes on either thread do not alter the other's trace stack.
         backupContext.TraceContext =
-          (LogContextList)TraceContextHelper.LogContexts.Clone();
+          (LogContextList)logContexts.Clone();
       }
       else
       {

@@ -42,12 +42,12 @@ namespace Quasaren.Core.Windows.Media.Imaging
             // dimensions as the input and img.Width and img.Height, in units, span it.
             var bmp = new RenderTargetBitmap(img.PixelWidth, img.PixelHeight, img.DpiX, img.DpiY, PixelFormats.Default);
 
-            var ft = new FormattedText(textStr, new System.Globalization.CultureInfo(""), FlowDirection.LeftToRight, new Typeface("Arial"), 11, Brushes.Black);
+            var formattedText = new FormattedText(textStr, new System.Globalization.CultureInfo(""), FlowDirection.LeftToRight, new Typeface("Arial"), 11, Brushes.Black);
 
-            var dv = new DrawingVisual();
-            DrawingContext dc = dv.RenderOpen();
+            var visual = new DrawingVisual();
+            DrawingContext drawingContext = visual.RenderOpen();
 
-            dc.DrawImage(img, new Rect(new Point(0, 0), new Point(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height))));
+            drawingContext.DrawImage(img, new Rect(new Point(0, 0), new Point(Convert.ToInt32(img.Width), Convert.ToInt32(img.Height))));
 
 
             Brush whiteFillBrush = new SolidColorBrush(Colors.White); 
@@ -55,16 +55,16 @@ namespace Quasaren.Core.Windows.Media.Imaging
 
             // The band is as wide as its offset, so it runs from the label's start to the right
             // edge.
-            dc.DrawRectangle(whiteFillBrush, new Pen(), new Rect(Convert.ToInt32(img.Width) - fontSize, Convert.ToInt32(img.Height) - 12, fontSize, 12));
+            drawingContext.DrawRectangle(whiteFillBrush, new Pen(), new Rect(Convert.ToInt32(img.Width) - fontSize, Convert.ToInt32(img.Height) - 12, fontSize, 12));
            
             // Text starts 2 units right of the band's left edge and on the band's top line.
-            dc.DrawText(ft, new Point(Convert.ToInt32(img.Width) - (fontSize - 2), Convert.ToInt32(img.Height - 12)));
+            drawingContext.DrawText(formattedText, new Point(Convert.ToInt32(img.Width) - (fontSize - 2), Convert.ToInt32(img.Height - 12)));
             
             // The drawing context must be closed before Render, or the visual holds no content to
             // render.
-            dc.Close();
+            drawingContext.Close();
             
-            bmp.Render(dv);
+            bmp.Render(visual);
 
             return GetEncodedImageData(bmp, extension);
         }
@@ -271,10 +271,10 @@ namespace Quasaren.Core.Windows.Media.Imaging
 
                     result = new byte[stream.Length];
 
-                    using (BinaryReader brdr = new BinaryReader(stream))
+                    using (BinaryReader reader = new BinaryReader(stream))
                     {
-                        brdr.Read(result, 0, (int)stream.Length);
-                        brdr.Close();
+                        reader.Read(result, 0, (int)stream.Length);
+                        reader.Close();
                     }
                     stream.Close();
                 }
