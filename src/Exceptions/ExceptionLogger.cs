@@ -58,7 +58,7 @@ namespace Quasaren.Core.Exceptions
         /// </summary>
         private static void PublishUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            Exception ex = null;
+            Exception ex;
             if (e == null || e.ExceptionObject == null)
             {
                 ex = new Exception("An unspecifed exception occured");
