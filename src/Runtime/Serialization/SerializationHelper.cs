@@ -209,7 +209,7 @@ namespace Quasaren.Core.Runtime.Serialization
         public static T XmlClone<T>(T t) where T : class
         {
             if (t == null)
-                return (T)null;
+                return null;
             // Read back as the instance's own type, which it was written as.
             return (T)XmlDeserializeFromString(SerializationHelper.XmlSerializeToString(t), t.GetType());
         }
@@ -347,11 +347,11 @@ namespace Quasaren.Core.Runtime.Serialization
         public static T Clone<T>(T t) where T : class
         {
             if (t == null)
-                return (T)null;
+                return null;
             using (MemoryStream stream = new MemoryStream())
             {
                 BinaryFormatter serializer = new BinaryFormatter();
-                serializer.Serialize((Stream)stream, (object)t);
+                serializer.Serialize(stream, t);
                 stream.Position = 0L;
                 return (T)serializer.Deserialize(stream);
             }

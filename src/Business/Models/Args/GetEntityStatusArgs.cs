@@ -15,13 +15,13 @@ namespace Quasaren.Core.Business.Models.Args
 
 		public GetEntityStatusArgs ()
 		{
-			_entity = (T)( new T() );
+			_entity = new T();
 		}
 
 		public GetEntityStatusArgs ( T entity , CultureInfo culture )
 			: base( culture )
 		{
-			_entity = (T)( new T() );
+			_entity = new T();
 			Entity = entity ;
 		}
 

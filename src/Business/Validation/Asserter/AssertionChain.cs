@@ -542,7 +542,7 @@ namespace Quasaren.Core.Business.Validation.Asserter
 
             // Compiled on every call; the cast is redundant because the expression already returns
             // the sequence type.
-            System.Collections.Generic.IEnumerable<TNew> inVariable = (System.Collections.Generic.IEnumerable<TNew>)this.Variable.Compile().Invoke(t);
+            System.Collections.Generic.IEnumerable<TNew> inVariable = this.Variable.Compile().Invoke(t);
 
             // With ListAssertion NotNull a null sequence is one failure; otherwise a null sequence
             // passes with no failures.

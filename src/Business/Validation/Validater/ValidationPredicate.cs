@@ -76,13 +76,6 @@ namespace Quasaren.Core.Business.Validation.Validater
             {
                 if (!this.Predicate.Compile().Invoke(this.Variable.Compile().Invoke(t)))
                 {
-                    // error message validate string.empty
-                    string propertyName = PropertyName;
-                    if (Variable != null)
-                    {
-                        propertyName = Reflection.MethodInfoHelper.GetPropertyName(Variable);
-                    }
-
                     // The failure message carries the member name and its localized name, both
                     // read from the Variable expression.
                     return CreateValidationStatus(Quasaren.Core.Resources.ValidationMessages.PredicateDoesNotConform,

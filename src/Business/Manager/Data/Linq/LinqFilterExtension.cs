@@ -326,7 +326,7 @@ namespace Quasaren.Core.Business.Manager.Data.Linq
         public static IQueryable<T> FilterCulture<T>(this Table<T> t, IDatabaseFilter filter)
             where T : class
         {
-            string[] additionalCulturedPkNames = null;
+            string[] additionalCulturedPkNames;
             var culturedPkName = GetTablePrimaryKey<T>(t, out additionalCulturedPkNames);
 
             // additionalKeys is never null here, because GetTablePrimaryKey always assigns an

@@ -20,7 +20,7 @@ namespace Quasaren.Core.Linq.Expressions.MetaLinq.Extensions
                 yield return ex;
                 foreach (ParameterExpression parameter in (source as LambdaExpression).Parameters)
                 {
-                    ex = parameter as Expression;
+                    ex = parameter;
                     yield return ex;
                 }
             }
