@@ -96,7 +96,7 @@ namespace Quasaren.Core.Drawing
 					// Only the first corner is randomized. The other three stay at the slot's
 					// corners.
 					PointF[] warpPoints = new PointF[]{
-					new PointF ( (float) RandomHelper.Next ( characterRect.X ) , (float) RandomHelper.Next ( characterRect.Y ) ) ,
+					new PointF ( RandomHelper.Next ( characterRect.X ) , RandomHelper.Next ( characterRect.Y ) ) ,
 					new PointF ( characterRect.X + characterRect.Width , characterRect.Y ) , 
 					new PointF ( characterRect.X , characterRect.Y + characterRect.Height ),
 					new PointF ( characterRect.X + characterRect.Width ,characterRect.Y + characterRect.Height )

@@ -75,7 +75,7 @@ namespace Quasaren.Core.IO
 
 		public static String GetStringFileSize(long l)
 		{
-			return GetStringFileSize((decimal)l , 0);
+			return GetStringFileSize(l , 0);
 		}
 
 		static String GetStringFileSize(decimal d , int i )

@@ -45,7 +45,7 @@ namespace Quasaren.Core.IO
         {                        
             // Each registry call reports through its out flag whether the key was created or
             // already existed; the flags are AND-ed so one false makes the total false.
-            bool isCreatedOrExist = false;            
+            bool isCreatedOrExist;
             bool isAllExist = true;
             
             // create a key for extension with FileType value.

@@ -79,7 +79,7 @@ namespace Quasaren.Core.Windows.Media.Imaging
         /// </summary>
         public static byte[] GetThumbnailImageBytesFromBytes(byte[] imageBytes, string extension, int width, int height)
         {
-            ImageSource result = null;
+            ImageSource result;
 
             // Decoding at full size first tells whether scaling is needed and which side to
             // constrain.

@@ -103,7 +103,7 @@ namespace Quasaren.Core.Windows.Media.Imaging
             EncoderParameters codecParams = new EncoderParameters(1);
             // Quality is passed to the JPEG encoder as a long, as the Quality encoder parameter
             // requires.
-            codecParams.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
+            codecParams.Param[0] = new EncoderParameter(Encoder.Quality, quality);
 
             Settings settings = new Settings
             {
@@ -237,20 +237,20 @@ namespace Quasaren.Core.Windows.Media.Imaging
             if (newWidth <= 0)
             {
                 // Keep image ratio
-                newWidth = (int)(oldWidth * ((double)newHeight / (double)oldHeight));
+                newWidth = (int)(oldWidth * ((double)newHeight / oldHeight));
             }
 
             if (newHeight <= 0)
             {
                 // Keep image ratio
-                newHeight = (int)(oldHeight * ((double)newWidth / (double)oldWidth));
+                newHeight = (int)(oldHeight * ((double)newWidth / oldWidth));
             }
 
             // Uniform scales by the smaller of both ratios, so the result fits within the requested
             // box. For example, 3000x4000 into 800x600 uses factor 0.15 and gives 450x600.
             if (settings.StretchMode == Stretch.Uniform)
             {
-                double factor = System.Math.Min((double)newWidth / (double)oldWidth, (double)newHeight / (double)oldHeight);
+                double factor = System.Math.Min((double)newWidth / oldWidth, (double)newHeight / oldHeight);
 
                 newWidth = (int)(oldWidth * factor);
                 newHeight = (int)(oldHeight * factor);
