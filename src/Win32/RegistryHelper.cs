@@ -38,10 +38,10 @@ namespace Quasaren.Core.Win32
 		{
 			RegistryKey keySubKey = GetRegistryKey(keyParent, subKeyName, out existed);
 
-			object tempValue = keySubKey.GetValue(String.Empty);
-			if (tempValue is string)
+			object currentValue = keySubKey.GetValue(String.Empty);
+			if (currentValue is string)
 			{
-				string value = tempValue as string;
+				string value = currentValue as string;
 
 				if (value != null && value.Equals(subKeyValue))
 				{
