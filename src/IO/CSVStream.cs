@@ -52,10 +52,10 @@ namespace Quasaren.Core.IO
             if (_textReader != null) 
             { 
                 List<String> returnValue = new List<string>(); 
-                String allText = _textReader.ReadLine(); 
-                if (allText == null)
+                String line = _textReader.ReadLine(); 
+                if (line == null)
                     return null;
-                foreach (var readCsvString in allText.Split(separator)) 
+                foreach (var readCsvString in line.Split(separator)) 
                 {
                     returnValue.Add(readCsvString);
                 } 

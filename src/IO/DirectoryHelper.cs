@@ -84,10 +84,9 @@ namespace Quasaren.Core.IO
 
             // The total includes subdirectories when isRecursive, and so do the files that can be
             // deleted.
-            ByteUnit size = DirectorySize(directoryPath, "*" + fileExtension, isRecursive);
-            Int64 newsize = size.Bytes;
+            Int64 remainingSize = DirectorySize(directoryPath, "*" + fileExtension, isRecursive).Bytes;
 
-            if (newsize > maxSize)
+            if (remainingSize > maxSize)
             {
 
                 // An empty fileExtension gives the pattern "*", which selects every file.
@@ -97,14 +96,14 @@ namespace Quasaren.Core.IO
                 fileList.Sort((FileInfo a, FileInfo b) => a.LastWriteTime.CompareTo(b.LastWriteTime));
 
                 // Delete files starting with the oldest one until total size remains below max
-                while (newsize > maxSize && fileList.Count > 0)
+                while (remainingSize > maxSize && fileList.Count > 0)
                 {
                     FileInfo file = fileList[0];
                     File.Delete(file.FullName);
                     fileList.RemoveAt(0);
                     // Subtracting the recorded length avoids re-measuring the directory after each
                     // deletion.
-                    newsize -= file.Length;
+                    remainingSize -= file.Length;
                 }
             }
         }

@@ -37,13 +37,13 @@ namespace Quasaren.Core.Threading
 		/// </summary>
 		public void StopAll()
 		{
-			foreach (Thread t in _threadList)
+			foreach (Thread thread in _threadList)
 			{
-				if (t.ThreadState == ThreadState.Running)
+				if (thread.ThreadState == ThreadState.Running)
 				{
 					// Only threads that are Running are aborted; threads that are sleeping,
 					// waiting or not yet started are left alone.
-					t.Abort();
+					thread.Abort();
 				}
 			}
 		}
