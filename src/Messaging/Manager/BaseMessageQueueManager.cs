@@ -98,10 +98,10 @@ namespace Quasaren.Core.Messaging.Manager
         /// </summary>
         public virtual tMessageEntity Peak()
         {
-            return PeakWithoutTimeOut();
+            return PeekWithoutTimeOut();
         }
 
-        private tMessageEntity PeakWithoutTimeOut()
+        private tMessageEntity PeekWithoutTimeOut()
         {
             try
             {
