@@ -169,7 +169,7 @@ namespace Quasaren.Core.Runtime.Serialization
 
             // A primitive is written as an attribute of the element that is currently open, so it
             // must come before any child element. The sort order for properties depends on this.
-            if (IsPrimitif(objType) && !string.IsNullOrEmpty(name))
+            if (IsPrimitive(objType) && !string.IsNullOrEmpty(name))
             {
                 _xml.WriteAttributeString(XmlConvert.EncodeLocalName(name), GetString(obj));
                 return false;
@@ -219,7 +219,7 @@ namespace Quasaren.Core.Runtime.Serialization
                     // once a child element is written, as it can't be an attribute any more.
                     // Because null values are already filtered out, value.GetType() here never sees
                     // null.
-                    if (IsNullablePrimitivaType(property.PropertyType) || IsPrimitif(value.GetType()) && _xml.WriteState == WriteState.Content)
+                    if (IsNullablePrimitivaType(property.PropertyType) || IsPrimitive(value.GetType()) && _xml.WriteState == WriteState.Content)
                     {
                         pendingValues.Add(property.Name, value);
                     }
@@ -329,8 +329,8 @@ namespace Quasaren.Core.Runtime.Serialization
         /// </summary>
         private static int CompareProperties(PropertyInfo x, PropertyInfo y)
         {
-            bool xIsPrimitive = IsPrimitif(x.PropertyType);
-            bool yIsPrimitive = IsPrimitif(y.PropertyType);
+            bool xIsPrimitive = IsPrimitive(x.PropertyType);
+            bool yIsPrimitive = IsPrimitive(y.PropertyType);
 
             if (xIsPrimitive && !yIsPrimitive)
                 return -1;
@@ -339,7 +339,7 @@ namespace Quasaren.Core.Runtime.Serialization
             return x.Name.CompareTo(y.Name);
         }
 
-        private static bool IsPrimitif(Type t)
+        private static bool IsPrimitive(Type t)
         {
             return _dicPrimitives.ContainsKey(t);
         }
