@@ -37,12 +37,12 @@ namespace Quasaren.Core.Threading
         /// </summary>
         public static void For(int initial, int count, ForBodyDelegate body)
         {
-            InnerExecuteInPara(initial, count, body);
+            InnerExecuteInParallel(initial, count, body);
         }
 
         public static void ForEach<T>(IEnumerable<T> collection, ForEachBodyDelegate<T> body)
         {
-            InnerExecuteInPara<T>(collection, body);
+            InnerExecuteInParallel<T>(collection, body);
         }
 
         public static void Do(DoBodyDelegate doBody1, DoBodyDelegate doBody2, params DoBodyDelegate[] doBodies)
@@ -91,12 +91,12 @@ namespace Quasaren.Core.Threading
         #endregion
 
         #region Parallel Loops
-        private static void InnerExecuteInPara(int initial, int count, ForBodyDelegate body)
+        private static void InnerExecuteInParallel(int initial, int count, ForBodyDelegate body)
         {
             // On a single processor the loop runs inline on the calling thread.
             if (_processorCount == 1) // To avoid multithread comportement on a monoxor overload.
             {
-                InnerExecuteInSerie(initial, count, body);
+                InnerExecuteInSerial(initial, count, body);
                 return;
             }
 
@@ -171,11 +171,11 @@ namespace Quasaren.Core.Threading
         /// Items pull elements one at a time from a single shared enumerator, so the order of body
         /// calls is not the collection order.
         /// </summary>
-        private static void InnerExecuteInPara<T>(IEnumerable<T> collection, ForEachBodyDelegate<T> body)
+        private static void InnerExecuteInParallel<T>(IEnumerable<T> collection, ForEachBodyDelegate<T> body)
         {
             if (_processorCount == 1) // To avoid multithread comportement on a monoxor overload.
             {
-                InnerExecuteInSerie<T>(collection, body);
+                InnerExecuteInSerial<T>(collection, body);
                 return; 
             }
 
@@ -263,7 +263,7 @@ namespace Quasaren.Core.Threading
         /// <summary>
         /// Execute code in serial behavior ...
         /// </summary>
-        private static void InnerExecuteInSerie(int start, int end, ForBodyDelegate body)
+        private static void InnerExecuteInSerial(int start, int end, ForBodyDelegate body)
         {
             for (int i = start; i < end; ++i)
             {
@@ -274,7 +274,7 @@ namespace Quasaren.Core.Threading
         /// <summary>
         /// Execute code in serial behavior ...
         /// </summary>
-        private static void InnerExecuteInSerie<T>(IEnumerable<T> collection, ForEachBodyDelegate<T> body)
+        private static void InnerExecuteInSerial<T>(IEnumerable<T> collection, ForEachBodyDelegate<T> body)
         {
             foreach (T variable in collection)
             {
